@@ -1,0 +1,209 @@
+using System.ComponentModel;
+
+using System.Windows.Forms;
+
+using System;
+
+using System.Drawing;
+
+using System.Runtime.CompilerServices;
+
+using BelreTo.Utils;
+
+namespace BelreTo.Forms
+{
+/// <summary>
+/// Outer form that keeps childForm sized and placed inside it, with a 16-pixel width margin and a
+/// 9-pixel height margin when composition is on and the border is sizable.
+/// </summary>
+public class TwSizableAeroForm : Form
+{
+    internal Form childForm;
+
+    internal bool sizeAndMove;
+
+    private bool resizing;
+
+    private IContainer components;
+
+    /// <summary>
+    /// Inverse of UpdateChildForm: a child at (108, 51) places this form at (100, 50) when the
+    /// border is sizable.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    internal void UpdateLocationFromChild()
+    {
+        Point location;
+        if (this.FormBorderStyle == FormBorderStyle.Sizable)
+        {
+            location = this.childForm.Location;
+            int left = location.X - 8;
+            location = this.childForm.Location;
+            this.Location = new Point(left, location.Y - 1);
+            return;
+        }
+        location = this.childForm.Location;
+        int x = location.X;
+        location = this.childForm.Location;
+        this.Location = new Point(x, location.Y);
+    }
+
+    /// <summary>
+    /// An 800x450 form at (100, 50) gives a 784x441 child at (108, 51) when composition is on and
+    /// the border is sizable; otherwise the child matches this form exactly.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    internal void UpdateChildForm()
+    {
+        Size size;
+        Point location;
+        if (TwUtil.IsAeroEnabled() && this.FormBorderStyle == FormBorderStyle.Sizable)
+        {
+            size = this.Size;
+            int width = size.Width - 16;
+            size = this.Size;
+            this.childForm.Size = new Size(width, size.Height - 9);
+            location = this.Location;
+            int left = location.X + 8;
+            location = this.Location;
+            this.childForm.Location = new Point(left, location.Y + 1);
+        }
+        else
+        {
+            size = this.Size;
+            int width = size.Width;
+            size = this.Size;
+            this.childForm.Size = new Size(width, size.Height);
+            location = this.Location;
+            int left = location.X;
+            location = this.Location;
+            this.childForm.Location = new Point(left, location.Y);
+        }
+        // Raised after every move so the child stays drawn above this form.
+        this.childForm.BringToFront();
+    }
+
+    /// <summary>
+    /// Regrows this form from the child's size on each paint, so a child change in size is followed
+    /// on the next redraw.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private void Form_Paint(object sender, EventArgs e)
+    {
+        Size size = this.childForm.Size;
+        int width = size.Width + 16;
+        size = this.childForm.Size;
+        this.Size = new Size(width, size.Height + 9);
+        if (TwUtil.IsAeroEnabled())
+        {
+            DwmDropShadow.DropShadowToWindow(this);
+        }
+    }
+
+    /// <summary>
+    /// A minimized child is re-laid out when this form gains focus.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    protected override void OnGotFocus(EventArgs e)
+    {
+        base.OnGotFocus(e);
+        if (this.childForm.WindowState == FormWindowState.Minimized)
+        {
+            this.UpdateChildForm();
+        }
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    protected override void OnResizeBegin(EventArgs e)
+    {
+        base.OnResizeBegin(e);
+        this.resizing = true;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    protected override void OnResizeEnd(EventArgs e)
+    {
+        base.OnResizeEnd(e);
+        this.resizing = false;
+    }
+
+    /// <summary>
+    /// The child follows only drags between OnResizeBegin and OnResizeEnd; base.OnResize is not
+    /// called.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    protected override void OnResize(EventArgs e)
+    {
+        if (this.resizing)
+        {
+            this.childForm.Size = new Size(this.Size.Width - 16, this.Size.Height - 9);
+        }
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private void AuraDockPanel_DockChanged(object sender, EventArgs e)
+    {
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private void Form_Move(object sender, EventArgs e)
+    {
+        this.childForm.Location = new Point(this.Location.X + 8, this.Location.Y + 1);
+    }
+
+    /// <summary>
+    /// With composition on, a style bit is cleared; otherwise CS_DROPSHADOW is added to the class
+    /// style.
+    /// </summary>
+    protected override CreateParams CreateParams
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        get
+        {
+            if (TwUtil.IsAeroEnabled())
+            {
+                int style = 4194304;
+                CreateParams @params = base.CreateParams;
+                @params.Style = @params.Style & ~style;
+                return @params;
+            }
+            CreateParams params2 = base.CreateParams;
+            params2.ClassStyle = params2.ClassStyle | 131072;
+            return params2;
+        }
+    }
+
+    /// <summary>
+    /// While sizeAndMove is set, message 132 is dropped before base handling.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    protected override void WndProc(ref Message m)
+    {
+        int msg = m.Msg;
+        if (msg == 132 && this.sizeAndMove)
+        {
+            return;
+        }
+        base.WndProc(ref m);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    protected override void Dispose(bool disposing)
+    {
+        if (disposing && this.components != null)
+        {
+            this.components.Dispose();
+        }
+        base.Dispose(disposing);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private void InitializeComponent()
+    {
+        this.components = new Container();
+        this.AutoScaleMode = AutoScaleMode.Font;
+        this.ClientSize = new Size(800, 450);
+        this.Text = "";
+    }
+}
+}
