@@ -30,6 +30,12 @@ public class ImageCountEventArgs : EventArgs
 {
 	private int count;
 
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public ImageCountEventArgs(int count)
+	{
+		this.count = count;
+	}
+
 	public int Count
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -13,6 +13,12 @@ public class PdfImageInfo : IImageInfo
 
 	private IPdfPrint pdfPrint;
 
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public PdfImageInfo(IPdfPrint pdfPrint)
+	{
+		this.pdfPrint = pdfPrint;
+	}
+
 	public int PDFResolution
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]

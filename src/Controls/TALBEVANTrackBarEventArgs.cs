@@ -8,6 +8,12 @@ namespace BelreTo.Controls
     /// </summary>
     public class TALBEVANTrackBarEventArgs : EventArgs
     {
+        public TALBEVANTrackBarEventArgs(int oldValue, int newValue)
+        {
+            OldValue = oldValue;
+            NewValue = newValue;
+        }
+
         public int OldValue { get; private set; }
         public int NewValue { get; private set; }
     }

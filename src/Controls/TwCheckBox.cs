@@ -402,7 +402,7 @@ namespace BelreTo.Controls
             this.MinimumSize = new Size(100, 32);
             this.TabStop = true;
             // The default style is created last, after the layout has been set up.
-            TwStyle = new DefaultStyle();
+            TwStyle = new TwDefaultStyle();
         }
     }
 }

@@ -89,6 +89,13 @@ namespace BelreTo.Controls
 
 
 
+        [Category("Style"), Description("")]
+        public ITwStyle Styler
+        {
+            get { return this.m_Style; }
+            set { this.m_Style = value; }
+        }
+
         [Category("Data"), Description("")]
         public List<TwImage> Items
         {

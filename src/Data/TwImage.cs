@@ -12,6 +12,14 @@ namespace BelreTo.Data
         public Image PreviewImage = null;
         public string FileFullPath = "";
         public int Index = 0;
+
+        public TwImage(Image original, Image preview, string fileFullPath, int index)
+        {
+            OriginalImage = original;
+            PreviewImage = preview;
+            FileFullPath = fileFullPath;
+            Index = index;
+        }
         
         /// <summary>
         /// Returns the in-memory image when one is set; otherwise reads the file and returns the
@@ -57,5 +65,13 @@ namespace BelreTo.Data
             
             return null;
         }
+    }
+
+    /// <summary>
+    /// Device an image came from; its values serve as a TwImage's index.
+    /// </summary>
+    public static class TwDeviceType
+    {
+        public const int TALBEVAN_DEV_NONE = 0;
     }
 }

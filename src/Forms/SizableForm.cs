@@ -70,7 +70,7 @@ namespace BelreTo.Forms
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void WndProc(ref Message m)
         {
-            if (!AppResources.aim(12))
+            if (!c.af.aim(12))
                 return;
             bool handled = false;
             // 132 and 512 are WM_NCHITTEST and WM_MOUSEMOVE. For a match, the resize hit code goes
@@ -134,13 +134,13 @@ namespace BelreTo.Forms
             base.OnMove(e);
             if (sizableAeroForm == null)
                 return;
-            sizableAeroForm.FixWindowPosition();
+            sizableAeroForm.UpdateLocationFromChild();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void OnResize(EventArgs e)
         {
-            if (!AppResources.aim(16))
+            if (!c.af.aim(16))
                 return;
             base.OnResize(e);
             if (this.WindowState == FormWindowState.Maximized)
@@ -212,12 +212,12 @@ namespace BelreTo.Forms
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void CreateAeroForm()
         {
-            if (AppResources.aim(20))
+            if (c.af.aim(20))
                 return;
             sizableAeroForm = new TwSizableAeroForm();
-            sizableAeroForm.MainForm = this;
+            sizableAeroForm.childForm = this;
             sizableAeroForm.Text = this.Text;
-            sizableAeroForm.FormBorderStyleExt = IsNotSizable();
+            sizableAeroForm.sizeAndMove = IsNotSizable();
             // The shadow is 16 wider and 9 taller and sits 8 left and 1 up. That leaves 8 pixels
             // each side, 1 on top and 8 below. A form at (100,100) sized 800x450 gets a shadow at
             // (92,99) sized 816x459.
@@ -269,7 +269,7 @@ namespace BelreTo.Forms
             this.components = new Container();
             this.AutoScaleMode = AutoScaleMode.Font;
             this.ClientSize = new Size(800, 450);
-            this.Text = AppResources.ain(1924);
+            this.Text = c.af.ain(1924);
         }
 
         /// <summary>

@@ -48,13 +48,13 @@ namespace BelreTo.Forms
                         this.SetControlStyle(page.Controls);
                     }
                 }
-                else if (control.GetType() == typeof(TwPageView) || control.GetType() == typeof(TwPanel))
+                else if (control.GetType() == typeof(TwPageView))
                 {
-                    ((TwPageView)control).SetStyle(this._style);
+                    ((TwPageView)control).SetTwStyle(this._style);
                 }
                 else if (control.GetType() == typeof(TwButton))
                 {
-                    ((TwButton)control).SetStyle(this._style);
+                    ((TwButton)control).SetTwStyle(this._style);
                 }
                 // Nested controls are styled at every depth, not just the direct children of the
                 // form.

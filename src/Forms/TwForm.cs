@@ -99,8 +99,8 @@ namespace BelreTo.Forms
             }
 
             // The offset leaves room for the 24-pixel icon when it is shown and is scaled by
-            // TwUtil.bw(), e.g. 32 becomes 48 at a factor of 1.5.
-            lblTitle.Location = new Point((int)(left * TwUtil.bw()), lblTitle.Location.Y);
+            // TwUtil.AccGetDpiRatio(), e.g. 32 becomes 48 at a factor of 1.5.
+            lblTitle.Location = new Point((int)(left * TwUtil.AccGetDpiRatio()), lblTitle.Location.Y);
         }
 
         protected override void OnSizeChanged(EventArgs e)
@@ -144,13 +144,13 @@ namespace BelreTo.Forms
                         FillTwStyleForControlCollection(tab.Controls);
                     }
                 }
-                else if (control.GetType() == typeof(TwComboBox) || control.GetType() == typeof(TwTreeView))
+                else if (control.GetType() == typeof(TwPageView))
                 {
                     ((TwPageView)control).SetTwStyle(_twStyle);
                 }
                 else if (control.GetType() == typeof(TwButton))
                 {
-                    ((TwButton)control).SetTwSyle(_twStyle);
+                    ((TwButton)control).SetTwStyle(_twStyle);
                 }
                 // Every control's children are walked as well, so a tab control's pages are
                 // visited once through TabPages and once as children.

@@ -39,6 +39,11 @@ namespace BelreTo.Properties
       [MethodImpl(MethodImplOptions.NoInlining)] set => resourceCulture = value;
     }
 
+    internal static Bitmap AddImage
+    {
+      [MethodImpl(MethodImplOptions.NoInlining)] get => (Bitmap) ResourceManager.GetObject("AddImage", resourceCulture);
+    }
+
     internal static Bitmap AddImageButtonHover
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get => (Bitmap) ResourceManager.GetObject("AddImageButtonHover", resourceCulture);
@@ -57,6 +62,11 @@ namespace BelreTo.Properties
     internal static Bitmap DropDownArrow
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get => (Bitmap) ResourceManager.GetObject("DropDownArrow", resourceCulture);
+    }
+
+    internal static string editSelectedItem
+    {
+      [MethodImpl(MethodImplOptions.NoInlining)] get => ResourceManager.GetString("editSelectedItem", resourceCulture);
     }
 
     internal static Bitmap EditorIcon
@@ -176,6 +186,16 @@ namespace BelreTo.Properties
       [MethodImpl(MethodImplOptions.NoInlining)] get => (Bitmap) ResourceManager.GetObject("MessageBoxWarningIcon", resourceCulture);
     }
 
+    internal static string moveSelectedItemLeft
+    {
+      [MethodImpl(MethodImplOptions.NoInlining)] get => ResourceManager.GetString("moveSelectedItemLeft", resourceCulture);
+    }
+
+    internal static string moveSelectedItemRight
+    {
+      [MethodImpl(MethodImplOptions.NoInlining)] get => ResourceManager.GetString("moveSelectedItemRight", resourceCulture);
+    }
+
     internal static Bitmap NoImage
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get => (Bitmap) ResourceManager.GetObject("NoImage", resourceCulture);
@@ -189,6 +209,11 @@ namespace BelreTo.Properties
     internal static Bitmap NumInputUp
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get => (Bitmap) ResourceManager.GetObject("NumInputUp", resourceCulture);
+    }
+
+    internal static string removeSelectedItems
+    {
+      [MethodImpl(MethodImplOptions.NoInlining)] get => ResourceManager.GetString("removeSelectedItems", resourceCulture);
     }
 
     internal static Bitmap RotateClockButton
@@ -236,6 +261,11 @@ namespace BelreTo.Properties
       [MethodImpl(MethodImplOptions.NoInlining)] get => (Bitmap) ResourceManager.GetObject("SideBarSettings", resourceCulture);
     }
 
+    internal static string team_selectorDeleteRow
+    {
+      [MethodImpl(MethodImplOptions.NoInlining)] get => ResourceManager.GetString("team_selectorDeleteRow", resourceCulture);
+    }
+
     internal static Bitmap Toggle_Off
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get => (Bitmap) ResourceManager.GetObject("Toggle_Off", resourceCulture);
@@ -259,6 +289,11 @@ namespace BelreTo.Properties
     internal static Bitmap TrackBarIndicatorPressed
     {
       [MethodImpl(MethodImplOptions.NoInlining)] get => (Bitmap) ResourceManager.GetObject("TrackBarIndicatorPressed", resourceCulture);
+    }
+
+    internal static string uiFormText
+    {
+      [MethodImpl(MethodImplOptions.NoInlining)] get => ResourceManager.GetString("uiFormText", resourceCulture);
     }
 
     internal static Bitmap ZoomInButton

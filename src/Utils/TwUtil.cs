@@ -97,7 +97,7 @@ namespace BelreTo.Utils {
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static float AccGetDpiRatio() {
 			if (dpiRatio == -1)
-				dpiRatio = GetDeviceCaps(Graphics.FromHwnd(IntPtr.Zero).GetHdc(), (int)DeviceCap.LOGPIXELSX) / 96f;
+				dpiRatio = Graphics.FromHwnd(IntPtr.Zero).DpiX / 96f;
 			return dpiRatio;
 		}
 
@@ -235,7 +235,10 @@ namespace BelreTo.Utils {
 					// The canvas is always the full requested size, cleared to white, so letterbox
 					// bands are white and there is no alpha channel.
 					bmPhoto = new Bitmap(Width, Height, PixelFormat.Format24bppRgb);
-					bmPhoto.SetResolution(imgPhoto.HorizontalResolution, imgPhoto.VerticalResolution);
+					// A bitmap made in memory under Mono has no resolution, which SetResolution
+					// refuses; the canvas then keeps its own.
+					if (imgPhoto.HorizontalResolution > 0 && imgPhoto.VerticalResolution > 0)
+						bmPhoto.SetResolution(imgPhoto.HorizontalResolution, imgPhoto.VerticalResolution);
 
 					Graphics grPhoto = Graphics.FromImage(bmPhoto);
 					grPhoto.Clear(Color.White);
