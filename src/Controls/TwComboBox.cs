@@ -21,6 +21,14 @@ namespace BelreTo.Controls
         private ITwStyle _baseStyle;
         private bool cursorOnControl;
         private IContainer components;
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public TwComboBox()
+        {
+            this.InitializeComponent();
+            // Owner drawing runs OnDrawItem for the listed items and OnPaint for the closed box.
+            this.DrawMode = DrawMode.OwnerDrawFixed;
+            this.SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
+        }
         [Browsable(true)]
         [EditorBrowsable(EditorBrowsableState.Always)]
         [DefaultValue("")]
@@ -133,7 +141,10 @@ namespace BelreTo.Controls
             // Measures the current text (or a fixed sample when empty) so the item height follows
             // the font and the DPI-scaled padding on every repaint.
             Size preferredSize = this.GetPreferredSize(Size.Empty);
-            this.ItemHeight = preferredSize.Height;
+            // Mono's ItemHeight setter repaints even when the height is unchanged, which would
+            // paint again from here without end.
+            if (this.ItemHeight != preferredSize.Height)
+                this.ItemHeight = preferredSize.Height;
             e.Graphics.DrawImage(Resources.DropDownArrow, this.Width - 20, this.Height / 2 - 6);
             if (this.DropDownStyle == ComboBoxStyle.Simple)
             {

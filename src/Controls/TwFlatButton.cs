@@ -21,6 +21,12 @@ namespace BelreTo.Controls
         private Image _backgroundImage;
         private IContainer _iconDislay;
 
+        public TwFlatButton()
+        {
+            InitializeComponent();
+            _currentStyle = new TwDefaultStyle();
+        }
+
         [Category("Style"), Description("Button style settings")]
         public string BarBackGroundColor
         {

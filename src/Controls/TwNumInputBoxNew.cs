@@ -25,6 +25,23 @@ public class TwNumInputBoxNew : NumericUpDown
 	private bool downButtonHover;
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
+	public TwNumInputBoxNew()
+	{
+		twStyle = new TwDefaultStyle();
+		// The borderless text box lies over the native edit, Controls[1]; the spinner is
+		// Controls[0].
+		inputTextBox = new TextBox();
+		inputTextBox.BorderStyle = BorderStyle.None;
+		inputTextBox.Text = Value + "";
+		inputTextBox.KeyPress += new KeyPressEventHandler(InputTextBox_KeyPress);
+		inputTextBox.Resize += new EventHandler(InputTextBox_Resize);
+		inputTextBox.LostFocus += new EventHandler(InputTextBox_LostFocus);
+		Controls.Add(inputTextBox);
+		Layout += new LayoutEventHandler(OnLayoutChanged);
+		SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint, true);
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
 	private void InputTextBox_KeyPress(object b, KeyPressEventArgs e)
 	{
 		if (char.IsControl(e.KeyChar))

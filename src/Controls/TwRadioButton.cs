@@ -18,6 +18,14 @@ namespace BelreTo.Controls
 
         private readonly Size buttonDimensions;
 
+        public TwRadioButton()
+        {
+            // The knob is drawn around the centre of a square as tall as the control, and the
+            // caption starts after it.
+            buttonSize = Utils.TwUtil.GetDPIScaledValue(32);
+            currentStyle = new Styles.TwDefaultStyle();
+        }
+
         [Bindable(true)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
         [Browsable(true)]
@@ -41,6 +49,34 @@ namespace BelreTo.Controls
         protected override void OnParentChanged(EventArgs e)
         {
             base.OnParentChanged(e);
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            base.OnMouseDown(e);
+            isMouseDown = true;
+            Invalidate();
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            base.OnMouseUp(e);
+            isMouseDown = false;
+            Invalidate();
+        }
+
+        protected override void OnMouseEnter(EventArgs e)
+        {
+            base.OnMouseEnter(e);
+            isMouseHover = true;
+            Invalidate();
+        }
+
+        protected override void OnMouseLeave(EventArgs e)
+        {
+            base.OnMouseLeave(e);
+            isMouseHover = false;
+            Invalidate();
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -80,6 +81,27 @@ namespace BelreTo.Controls
             internal set { mouseButton = value; }
         }
         #endregion
+
+        public TwSelectablePictureBox()
+        {
+            // The selection is filled see-through, so the picture shows under it.
+            m_vecWhiteBrush = new SolidBrush(Color.FromArgb(64, Color.White));
+            m_vecBlueBrush = new SolidBrush(Color.Blue);
+            m_vecHashedBrush = new HatchBrush(HatchStyle.Percent50, Color.Black, Color.White);
+
+            // UpdateSelectionRectangles moves the handles but keeps their size.
+            m_rectSelTopLeft.Size = m_vecStandardSize;
+            m_rectSelBottomLeft.Size = m_vecStandardSize;
+            m_rectSelTopRight.Size = m_vecStandardSize;
+            m_rectSelBottomRight.Size = m_vecStandardSize;
+            m_rectTop.Size = m_vecStandardSize;
+            m_rectLeft.Size = m_vecStandardSize;
+            m_rectRight.Size = m_vecStandardSize;
+            m_rectBottom.Size = m_vecStandardSize;
+
+            SelectionMouseButton = MouseButtons.Left;
+            m_vecCursor = Cursors.Default;
+        }
 
         #region Methods
         /// <summary>

@@ -127,6 +127,10 @@ namespace BelreTo.Controls
         }
         #endregion
         #region Constructors
+        public TwTextBox()
+        {
+            InitializeComponent();
+        }
         private void InitializeComponent()
         {
             textBox = new TextBox();

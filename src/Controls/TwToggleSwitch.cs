@@ -30,6 +30,14 @@ namespace BelreTo.Controls
             EventKeyValueChanged = new object();
         }
 
+        public TwToggleSwitch()
+        {
+            valueChangedEventDelegates = new EventHandlerList();
+            imageWidth = TwUtil.GetDPIScaledValue(Resources.Toggle_Off.Width);
+            imageHeight = TwUtil.GetDPIScaledValue(Resources.Toggle_Off.Height);
+            InitializeComponent();
+        }
+
         private void InitializeComponent()
         {
             SuspendLayout();

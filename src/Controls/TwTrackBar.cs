@@ -375,9 +375,7 @@ namespace BelreTo.Controls
 		{
 			if (this.Enabled)
 			{
-				// Reads the field directly, so Style must have been read or set before the first
-				// enabled paint.
-				return this.style.GetControlHighlightColor();
+				return this.Style.GetControlHighlightColor();
 			}
 			return Color.Gray;
 		}
@@ -408,6 +406,15 @@ namespace BelreTo.Controls
 			this.Name = "TwTrackBar";
 			this.Size = new Size(166, 32);
 			this.ResumeLayout(false);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public TwTrackBar()
+		{
+			this.valueChangedEventDelegates = new EventHandlerList();
+			this.minValue = 0;
+			this.maxValue = 100;
+			this.InitializeComponent();
 		}
 
 		/// <summary>

@@ -57,7 +57,8 @@ namespace BelreTo.Utils {
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static Color GetColorFromHex(string hex) {
-			return ColorTranslator.FromHtml(hex);
+			// FromHtml reads hex digits only after a leading '#'; the styles pass bare digits.
+			return ColorTranslator.FromHtml("#" + hex);
 		}
 
 		#region image resizing!

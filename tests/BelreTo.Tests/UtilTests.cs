@@ -63,7 +63,7 @@ namespace BelreTo.Tests
 
             Assert.Equal(360, TwUtil.GetProportionalHeight(640, new Size(1920, 1080)));
             Assert.Equal(640, TwUtil.GetProportionalWidth(360, new Size(1920, 1080)));
-            Assert.Equal(Color.FromArgb(0x2B, 0x93, 0xAF).ToArgb(), TwUtil.GetColorFromHex("#2B93AF").ToArgb());
+            Assert.Equal(Color.FromArgb(0x2B, 0x93, 0xAF).ToArgb(), TwUtil.GetColorFromHex("2B93AF").ToArgb());
         }
 
         [Fact]
