@@ -285,8 +285,11 @@ namespace BelreTo.Controls
 		/// </summary>
         private void DisplayImages()
         {
-            // All existing tiles are removed before the list is laid out again from slot 0.
-            Controls.Clear();
+            // All existing tiles are removed before the list is laid out again from slot 0. They are
+            // disposed, since Mono still paints a tile after its removal, when its preview may
+            // already be disposed.
+            while (Controls.Count > 0)
+                Controls[0].Dispose();
             if (m_Images == null)
             {
                 return;
@@ -549,10 +552,10 @@ namespace BelreTo.Controls
             MenuItem slideLeft = this.ContextMenu.MenuItems.Add(Resources.moveSelectedItemLeft);
             MenuItem slideRight = this.ContextMenu.MenuItems.Add(Resources.moveSelectedItemRight);
             MenuItem edit = this.ContextMenu.MenuItems.Add(Resources.editSelectedItem);
-            slideLeft.Click += MenuSlideRight;
-            copy.Click += MenuSlideLeft;
-            slideRight.Click += MenuDelete;
-            delete.Click += MenuCopy;
+            slideLeft.Click += MenuSlideLeft;
+            copy.Click += MenuCopy;
+            slideRight.Click += MenuSlideRight;
+            delete.Click += MenuDelete;
             edit.Click += MenuEdit;
         }
         private void MenuEdit(object sender, System.EventArgs e)

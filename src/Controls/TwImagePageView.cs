@@ -87,6 +87,15 @@ namespace BelreTo.Controls
             remove => imageCountDelegates.RemoveHandler(_imageCountEvent, value);
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public TwImagePageView()
+        {
+            InitializeComponents();
+            InitializeFooterButtons();
+            // The loaders take the usual image files, TIFF and PDF.
+            _usedFilterStr = _filter + "|*.bmp;*.jpg;*.jpeg;*.png;*.gif;*.tif;*.tiff;*.pdf";
+        }
+
         /// <summary>
         /// Remove the Add Image Button
         /// </summary>

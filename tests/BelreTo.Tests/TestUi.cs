@@ -47,6 +47,32 @@ namespace BelreTo.Tests
             throw new MissingFieldException(name);
         }
 
+        /// <summary>Holds Ctrl down in Mono's X11 key table, which Control.ModifierKeys reads.</summary>
+        public static void HoldCtrl(bool down)
+        {
+            Type x11 = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11");
+            object keyboard = x11.GetField("Keyboard", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            Field<byte[]>(keyboard, "key_state_table")[0x11] = (byte)(down ? 0x80 : 0);
+        }
+
+        /// <summary>The control a context menu was opened on, as ContextMenu.Show records it.</summary>
+        public static void SetSourceControl(ContextMenu menu, Control control)
+        {
+            typeof(ContextMenu).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).First(f => f.FieldType == typeof(Control)).SetValue(menu, control);
+        }
+
+        /// <summary>Pumps messages until the condition holds or ten seconds pass.</summary>
+        public static bool WaitFor(Func<bool> condition)
+        {
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (!condition() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+            return condition();
+        }
+
         public static MouseEventArgs Mouse(MouseButtons button, int x = 5, int y = 5, int clicks = 1, int delta = 0)
         {
             return new MouseEventArgs(button, clicks, x, y, delta);
