@@ -36,6 +36,22 @@ namespace BelreTo.Forms
         [DllImport("dwmapi.dll")]
         public static extern int DwmIsCompositionEnabled(ref int pfEnabled);
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public SizableForm()
+        {
+            this.InitializeComponent();
+            this._twStyle = new TwDefaultStyle();
+            // The width of the border OnPaint draws.
+            this.AeroBorderWidth = 3;
+            // The form draws its own border and hit-tests its own edges.
+            this.FormBorderStyle = FormBorderStyle.None;
+            this.ContainterForm = new Form();
+            this.ContainterForm.FormBorderStyle = FormBorderStyle.None;
+            this.ContainterForm.TopLevel = false;
+            this.Controls.Add(this.ContainterForm);
+            this.ContainterForm.Show();
+        }
+
         /// <summary>
         /// Returns the shadow window once it exists, otherwise this form. The setter ignores its
         /// value.

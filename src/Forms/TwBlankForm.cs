@@ -12,6 +12,11 @@ namespace BelreTo.Forms
         private ITwStyle _style = null;
         private IContainer components = null;
 
+        public TwBlankForm()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Call this before the form loads. Styling happens only once, in OnLoad, so a later style
         /// is never applied to existing controls.

@@ -25,6 +25,13 @@ namespace BelreTo.Forms
             }
         }
 
+        public TwForm()
+        {
+            InitializeComponent();
+            ShowTitleBar = true;
+            FormBorderStyle = FormBorderStyle.Sizable;
+        }
+
         #region TwForm Property
 
         private bool _showTitleBar;

@@ -26,6 +26,14 @@ public class TwSizableAeroForm : Form
 
     private IContainer components;
 
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public TwSizableAeroForm()
+    {
+        this.InitializeComponent();
+        this.Paint += new PaintEventHandler(this.Form_Paint);
+        this.Move += new EventHandler(this.Form_Move);
+    }
+
     /// <summary>
     /// Inverse of UpdateChildForm: a child at (108, 51) places this form at (100, 50) when the
     /// border is sizable.

@@ -20,5 +20,10 @@ namespace BelreTo.Forms
 
         //border width
         private const int BorderWidth = 1;
+
+        public TwSizableForm()
+        {
+            InitializeComponent();
+        }
     }
 }
