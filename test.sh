@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Builds the library and its tests, then runs the tests under Xvfb and Mono.
+# Builds the library, its tests and the example, then runs the tests under Xvfb and Mono.
 set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build BelreTo.sln -nologo -v q

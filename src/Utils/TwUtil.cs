@@ -234,8 +234,9 @@ namespace BelreTo.Utils {
 					int destHeight = (int)(sourceHeight * nPercent);
 
 					// The canvas is always the full requested size, cleared to white, so letterbox
-					// bands are white and there is no alpha channel.
-					bmPhoto = new Bitmap(Width, Height, PixelFormat.Format24bppRgb);
+					// bands are white and there is no alpha channel. It has 32 bits a pixel, since
+					// Mono draws a 24-bit image blank on screen where it is not scaled.
+					bmPhoto = new Bitmap(Width, Height, PixelFormat.Format32bppRgb);
 					// A bitmap made in memory under Mono has no resolution, which SetResolution
 					// refuses; the canvas then keeps its own.
 					if (imgPhoto.HorizontalResolution > 0 && imgPhoto.VerticalResolution > 0)
