@@ -46,12 +46,6 @@ namespace BelreTo.Tests
             TestUi.Call(Tile(view, index).Controls[name + index], "OnClick", EventArgs.Empty);
         }
 
-        private static TwImageListView ListOf(params Image[] images)
-        {
-            TwImageListView view = new TwImageListView { Size = new Size(900, 150) };
-            return view;
-        }
-
         [Fact]
         public void ListViewAddsTilesFromFilesAndMemoryAndDiscardsThem()
         {
