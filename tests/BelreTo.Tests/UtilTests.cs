@@ -1,7 +1,9 @@
 using System.Drawing;
 using System.IO;
+using System.Reflection;
 using BelreTo.Controls;
 using BelreTo.Data;
+using BelreTo.Fonts;
 using BelreTo.Interface;
 using BelreTo.Styles;
 using BelreTo.Utils;
@@ -118,9 +120,15 @@ namespace BelreTo.Tests
         }
 
         [Fact]
-        public void DefaultStyleFontIsTheEmbeddedSegoeUi()
+        public void DefaultStyleFontAndTheEmbeddedFontAreSegoeUi()
         {
             Assert.Equal("Segoe UI", new TwDefaultStyle().GetFontFamily().Name);
+
+            // test.sh makes the placeholder an installed font, so the embedded one is read here.
+            BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Static;
+            typeof(FontLoader).GetMethod("LoadPrivateFonts", flags).Invoke(null, null);
+            FontFamily embedded = (FontFamily)typeof(FontLoader).GetMethod("FindPrivateFont", flags).Invoke(null, new object[] { "Segoe UI" });
+            Assert.Equal("Segoe UI", embedded.Name);
         }
     }
 }
