@@ -28,8 +28,8 @@ public class TwNumInputBoxNew : NumericUpDown
 	public TwNumInputBoxNew()
 	{
 		twStyle = new TwDefaultStyle();
-		// The borderless text box lies over the native edit, Controls[1]; the spinner is
-		// Controls[0].
+		// The borderless text box takes the place of the native edit, Controls[1], which is
+		// hidden so that typed keys reach the text box; the spinner is Controls[0].
 		inputTextBox = new TextBox();
 		inputTextBox.BorderStyle = BorderStyle.None;
 		inputTextBox.Text = Value + "";
@@ -37,6 +37,7 @@ public class TwNumInputBoxNew : NumericUpDown
 		inputTextBox.Resize += new EventHandler(InputTextBox_Resize);
 		inputTextBox.LostFocus += new EventHandler(InputTextBox_LostFocus);
 		Controls.Add(inputTextBox);
+		Controls[1].Visible = false;
 		Layout += new LayoutEventHandler(OnLayoutChanged);
 		SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint, true);
 	}

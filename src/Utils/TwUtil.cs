@@ -297,9 +297,9 @@ namespace BelreTo.Utils {
 					// created lazily so nothing is drawn when none overlap.
 					if (bounds.IntersectsWith(rec)) {
 						if (bitmap == null)
-							bitmap = new Bitmap(control.Width, control.Height);
+							bitmap = new Bitmap(parent.Width, parent.Height);
 
-						control2.DrawToBitmap(bitmap, new Rectangle(new Point(20, 20), control.Size));
+						control2.DrawToBitmap(bitmap, bounds);
 					}
 				} catch (Exception) {
 					//just doesn't get transparency going on

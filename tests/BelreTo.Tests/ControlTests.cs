@@ -258,6 +258,8 @@ namespace BelreTo.Tests
             using (TestUi.Host(number))
             {
                 TextBox input = (TextBox)number.Controls[2];
+                // A click on the text area reaches the box the code reads, not the native edit.
+                Assert.Same(input, number.GetChildAtPoint(new Point(input.Left + 5, input.Top + 5), GetChildAtPointSkip.Invisible));
                 input.Text = "3";
                 TestUi.Call(number, "OnLeave", EventArgs.Empty);
                 Assert.Equal(3, number.Value);
@@ -344,15 +346,18 @@ namespace BelreTo.Tests
         }
 
         [Fact]
-        public void RoundButtonRepaintsWithItsParent()
+        public void RoundButtonShowsWhatLiesBehindAndRepaintsWithItsParent()
         {
-            TwRoundButton round = new TwRoundButton { Bounds = new Rectangle(10, 10, 32, 32) };
-            Panel behind = new Panel { Bounds = new Rectangle(0, 0, 100, 100), BackColor = Color.Green };
-            using (Form form = TestUi.Host(round, behind))
+            TwRoundButton round = new TwRoundButton { Bounds = new Rectangle(84, 120, 32, 32) };
+            Panel red = new Panel { Bounds = new Rectangle(50, 100, 50, 80), BackColor = Color.Red };
+            Panel blue = new Panel { Bounds = new Rectangle(100, 100, 50, 80), BackColor = Color.Blue };
+            using (Form form = TestUi.Host(round, red, blue))
             {
                 int invalidated = 0;
                 round.Invalidated += (s, e) => invalidated++;
-                TestUi.Paint(round);
+                Bitmap face = TestUi.Paint(round);
+                Assert.Equal(Color.Red.ToArgb(), face.GetPixel(5, 16).ToArgb());
+                Assert.Equal(Color.Blue.ToArgb(), face.GetPixel(26, 16).ToArgb());
                 form.Refresh();
                 Application.DoEvents();
                 Assert.True(invalidated > 0);
