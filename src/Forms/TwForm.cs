@@ -28,6 +28,9 @@ namespace BelreTo.Forms
         public TwForm()
         {
             InitializeComponent();
+            // Autoscaling in InitializeComponent scales the children after the form, so the
+            // content is sized again once they have their final size.
+            ResizeContainterForm();
             ShowTitleBar = true;
             FormBorderStyle = FormBorderStyle.Sizable;
         }

@@ -169,6 +169,18 @@ namespace BelreTo.Tests
         }
 
         [Fact]
+        public void TwFormAtItsDesignerSizeKeepsItsContentBelowTheTitleBar()
+        {
+            using (TwForm form = new TwForm { Text = "Unsized" })
+            {
+                form.Show();
+                Application.DoEvents();
+                Form content = TestUi.Field<Form>(form, "ContainterForm");
+                Assert.Equal(form.Height - TestUi.Field<Panel>(form, "pnlTitle").Height - 2, content.Height);
+            }
+        }
+
+        [Fact]
         public void TwFormWithoutTitleBarFillsWithItsContainer()
         {
             using (HostForm form = new HostForm())
