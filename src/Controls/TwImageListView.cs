@@ -522,6 +522,17 @@ namespace BelreTo.Controls
         }
 
         /// <summary>
+        /// WM_CONTEXTMENU (0x7B) is dropped, so the tiles' menu opens only where ShowContextMenu
+        /// opens it and not by itself on the strip.
+        /// </summary>
+        protected override void WndProc(ref Message m)
+        {
+            if (m.Msg == 0x7B)
+                return;
+            base.WndProc(ref m);
+        }
+
+        /// <summary>
         /// A double click selects the tile and then raises the item click event for it.
         /// </summary>
         void PictureBoxDoubleClick(object sender, EventArgs e) {
