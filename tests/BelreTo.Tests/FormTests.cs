@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Reflection;
 using System.Windows.Forms;
 using BelreTo.Controls;
 using BelreTo.Forms;
@@ -49,9 +48,7 @@ namespace BelreTo.Tests
         private static int HitTest(Form form, int x, int y)
         {
             Point screen = form.PointToScreen(new Point(x, y));
-            object[] args = { Message.Create(form.Handle, 132, IntPtr.Zero, (IntPtr)((screen.Y << 16) | screen.X)) };
-            form.GetType().GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, args);
-            return (int)((Message)args[0]).Result;
+            return (int)TestUi.Send(form, Message.Create(form.Handle, 132, IntPtr.Zero, (IntPtr)((screen.Y << 16) | screen.X))).Result;
         }
 
         private static int[] EdgeCodes(Form form)
@@ -242,17 +239,10 @@ namespace BelreTo.Tests
                 Assert.Equal(new Size(500, 300), aero.Size);
 
                 aero.sizeAndMove = true;
-                object[] args = { Message.Create(aero.Handle, 132, IntPtr.Zero, (IntPtr)42) };
-                args[0] = SetResult((Message)args[0], 99);
-                typeof(TwSizableAeroForm).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(aero, args);
-                Assert.Equal(99, (int)((Message)args[0]).Result);
+                Message hitTest = Message.Create(aero.Handle, 132, IntPtr.Zero, (IntPtr)42);
+                hitTest.Result = (IntPtr)99;
+                Assert.Equal(99, (int)TestUi.Send(aero, hitTest).Result);
             }
-        }
-
-        private static Message SetResult(Message m, int result)
-        {
-            m.Result = (IntPtr)result;
-            return m;
         }
 
         [Fact]

@@ -186,10 +186,7 @@ namespace BelreTo.Tests
                 view.ContextMenu.Popup += (s, e) => throw new InvalidOperationException("The menu opened on " + view.ContextMenu.SourceControl.Name);
                 // A right click sends WM_CONTEXTMENU to the strip, or to a tile, which passes it up.
                 foreach (Control target in new[] { view, Tile(view, 0) })
-                {
-                    object[] args = { Message.Create(target.Handle, 0x7B, target.Handle, IntPtr.Zero) };
-                    typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
-                }
+                    TestUi.Send(target, Message.Create(target.Handle, 0x7B, target.Handle, IntPtr.Zero));
             }
         }
 

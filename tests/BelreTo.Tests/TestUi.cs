@@ -36,6 +36,14 @@ namespace BelreTo.Tests
             return method.Invoke(target, args);
         }
 
+        /// <summary>Passes a message to the control's own WndProc and gives it back with its result.</summary>
+        public static Message Send(Control control, Message message)
+        {
+            object[] args = { message };
+            typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, args);
+            return (Message)args[0];
+        }
+
         public static T Field<T>(object target, string name)
         {
             for (Type type = target.GetType(); type != null; type = type.BaseType)
