@@ -102,6 +102,7 @@ namespace BelreTo.Example
 
             TwImageListView list = new TwImageListView { Location = new Point(20, 280), Size = new Size(900, 150) };
             list.OnItemClick += (s, e) => Print("image list: item " + e.ImageId + " clicked");
+            list.OnItemEditClick += (s, e) => Print("image list: item " + e.ImageId + " to edit");
             list.OnItemCountChanged += (s, e) => Print("image list: " + list.Items.Count + " items");
             list.OnItemSelectedChanged += (s, e) => Print("image list: " + list.SelectedItems.Count + " selected");
             page.Controls.AddRange(new Control[] { picture, list });

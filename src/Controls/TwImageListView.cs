@@ -244,7 +244,8 @@ namespace BelreTo.Controls
         {
 
             // The entry at imageId is replaced and all tiles are rebuilt. imageId must be a valid
-            // list index.
+            // list index. The old preview is disposed; the old original may be the image handed in.
+            m_Images[imageId].PreviewImage?.Dispose();
             m_Images[imageId] = new TwImage(image, TwUtil.ResizeImageWithAspect((System.Drawing.Bitmap)image, 120, 90), "" , 1);
             this.DisplayImages();
         }
@@ -575,8 +576,11 @@ namespace BelreTo.Controls
             if(menuItem is MenuItem)
             {
                 Control control = menuItem.GetContextMenu().SourceControl;
-                DiscardAll();
-                control.Dispose();
+                // The host edits the chosen tile's image; the list itself stays as it is.
+                int index = Int32.Parse(control.Name.Replace(IMAGE_CONTROL_IDENTIFIER, ""));
+                EventHandler<TwImageEventArgs> handlers = (EventHandler<TwImageEventArgs>)itemEditEventDelegates[itemEditEventKey];
+                if (handlers != null)
+                    handlers(index.ToString(), new TwImageEventArgs(index, this.m_Images[index].OriginalImage, this.m_Images[index].FileFullPath));
             }
         }
 
@@ -664,12 +668,21 @@ namespace BelreTo.Controls
             // because tiles are rebuilt after every change.
             current = Int32.Parse(control.Name.Replace(IMAGE_CONTROL_IDENTIFIER, ""));
             // The entry is removed before the rebuild, so every later tile shifts down one index
-            // and gets a new name.
+            // and gets a new name. The dropped entry's bitmaps are disposed, as RemoveSelected does.
+            m_Images[current].OriginalImage?.Dispose();
+            m_Images[current].PreviewImage?.Dispose();
             m_Images.RemoveAt(current);
 
             if (m_SelectedImages.Contains(control.Name))
             {
                 m_SelectedImages.Remove(control.Name);
+            }
+            // The selection of each later tile follows it down one index.
+            for (int i = 0; i < m_SelectedImages.Count; i++)
+            {
+                int selected = Int32.Parse(m_SelectedImages[i].Replace(IMAGE_CONTROL_IDENTIFIER, ""));
+                if (selected > current)
+                    m_SelectedImages[i] = IMAGE_CONTROL_IDENTIFIER + (selected - 1);
             }
             control.Dispose();
             DisplayImages();
@@ -745,6 +758,11 @@ namespace BelreTo.Controls
                 {
                     m_SelectedImages.Remove(control.Name);
                 }
+                // A selected neighbour keeps its selection at the index it moves to.
+                if (m_SelectedImages.Remove(IMAGE_CONTROL_IDENTIFIER + (current - 1)))
+                {
+                    m_SelectedImages.Add(control.Name);
+                }
                 control.Dispose();
 
                 DisplayImages();
@@ -776,6 +794,11 @@ namespace BelreTo.Controls
                 if (m_SelectedImages.Contains(control.Name))
                 {
                     m_SelectedImages.Remove(control.Name);
+                }
+                // A selected neighbour keeps its selection at the index it moves to.
+                if (m_SelectedImages.Remove(IMAGE_CONTROL_IDENTIFIER + (current + 1)))
+                {
+                    m_SelectedImages.Add(control.Name);
                 }
                 control.Dispose();
 

@@ -214,8 +214,8 @@ namespace BelreTo.Controls
             PictureBox control = (PictureBox)((MenuItem)sender).GetContextMenu().SourceControl;
             int previousCount = _panelView.Controls.Count;
 
-            // The loop runs backwards so that RemoveAt does not shift the indexes still to be
-            // visited.
+            // The loop runs backwards so that disposing a box, which removes it, does not shift the
+            // indexes still to be visited.
             for (int i = _panelView.Controls.Count - 1; i >= 0; i--)
             {
                 if (_panelView.Controls[i].Name.Equals(control.Name))
@@ -235,7 +235,7 @@ namespace BelreTo.Controls
                         _fileNameSelectedList.Remove(_panelView.Controls[i].Name);
                     }
 
-                    _panelView.Controls.RemoveAt(i);
+                    _panelView.Controls[i].Dispose();
                 }
             }
 
@@ -318,9 +318,7 @@ namespace BelreTo.Controls
             Image newImage;
             if (_imageBitmapDic.ContainsKey(control.Name))
             {
-                // Rotating 180 degrees and flipping X together come out the same as a vertical
-                // flip.
-                _imageBitmapDic[control.Name].RotateFlip(RotateFlipType.Rotate180FlipX);
+                _imageBitmapDic[control.Name].RotateFlip(RotateFlipType.Rotate180FlipNone);
                 newImage = TwUtil.ResizeImageWithAspect(_imageBitmapDic[control.Name], _imgSize.Width, _imgSize.Height);
                 control.BackgroundImage = newImage;
             }
@@ -574,7 +572,7 @@ namespace BelreTo.Controls
                     }
 
                     _fileNameSelectedList.Remove(controlName);
-                    _panelView.Controls.RemoveAt(i);
+                    _panelView.Controls[i].Dispose();
                 }
             }
 
@@ -601,7 +599,7 @@ namespace BelreTo.Controls
             {
                 if (_panelView.Controls[i].Name.StartsWith(Consts.Consts.ImageBoxPrefix))
                 {
-                    _panelView.Controls.RemoveAt(i);
+                    _panelView.Controls[i].Dispose();
                     removed = true;
                 }
             }
@@ -948,8 +946,8 @@ namespace BelreTo.Controls
 
             // The rendering call takes one-based page numbers, while the box names use zero-based
             // indexes, hence the +1.
-            tmpBitMap = IPdfPrint.GetBitmapFromPdfPage(pdfPath, pageNum + 1, tmpPdfResolution, tmpPdfResolution);
-            tmpBitMap = MakeFooterHeaderInPdfImage(tmpBitMap, 3);
+            using (Bitmap pageBitMap = IPdfPrint.GetBitmapFromPdfPage(pdfPath, pageNum + 1, tmpPdfResolution, tmpPdfResolution))
+                tmpBitMap = MakeFooterHeaderInPdfImage(pageBitMap, 3);
 
             resizeImg = TwUtil.ResizeImageWithAspect(tmpBitMap, _imgSize.Width, _imgSize.Height);
 
@@ -967,10 +965,11 @@ namespace BelreTo.Controls
         [MethodImpl(MethodImplOptions.NoInlining)]
         private string FindFileNameFromImageFileDic(string controlBoxName)
         {
-            foreach (string imgKey in _imageFileNameDic.Keys)
+            // This runs on the PDF loading thread, so it reads a copy of the map.
+            foreach (KeyValuePair<string, string> entry in new List<KeyValuePair<string, string>>(_imageFileNameDic))
             {
-                if (_imageFileNameDic[imgKey].Equals(controlBoxName))
-                    return imgKey;
+                if (entry.Value.Equals(controlBoxName))
+                    return entry.Key;
             }
             return "";
         }
@@ -983,10 +982,9 @@ namespace BelreTo.Controls
         [MethodImpl(MethodImplOptions.NoInlining)]
         private Bitmap MakeFooterHeaderInPdfImage(Bitmap bitMap, int bitMapMargin)
         {
-            // The canvas grows by the margin on each side, while the page is drawn shrunk by the
-            // margin on each side. This leaves a black frame three margins wide. For example, with
-            // a margin of 3, a 100x100 page sits on a 106x106 canvas, drawn at 94x94 from offset
-            // 3.
+            // The canvas grows by the margin on each side, and the page is drawn at its own size
+            // in the middle. This leaves a black frame one margin wide. For example, with a margin
+            // of 3, a 100x100 page sits on a 106x106 canvas, drawn from offset 3.
             var newBitMapWidth = bitMap.Width + (bitMapMargin * 2);
             var newBitMapHeight = bitMap.Height + (bitMapMargin * 2);
             var newBmp = new Bitmap(newBitMapWidth, newBitMapHeight);
@@ -998,7 +996,7 @@ namespace BelreTo.Controls
                 {
                     gp.FillRectangle(bgBrush, 0, 0, newBitMapWidth, newBitMapHeight);
                 }
-                gp.DrawImage(bitMap, new Rectangle(bitMapMargin, bitMapMargin, bitMap.Width - (bitMapMargin * 2), bitMap.Height - (bitMapMargin * 2)));
+                gp.DrawImage(bitMap, new Rectangle(bitMapMargin, bitMapMargin, bitMap.Width, bitMap.Height));
             }
             System.GC.Collect();
 
@@ -1015,15 +1013,28 @@ namespace BelreTo.Controls
             string[] fileNames = (string[])newFileNames;
             foreach (string fileName in fileNames)
             {
-                foreach (string controlName in _imageFileNameDic.Keys)
+                try
                 {
-                    if (_imageFileNameDic[controlName].Equals(fileName))
+                    // A copy of the map is read, since the UI thread may add or delete boxes
+                    // meanwhile.
+                    foreach (KeyValuePair<string, string> entry in new List<KeyValuePair<string, string>>(_imageFileNameDic))
                     {
-                        // This runs once for each box holding this file, so a file that was added
-                        // twice gets a thumbnail in both boxes.
-                        Image newImg = TwUtil.ResizeImageWithAspect(Image.FromFile(fileName), _imgSize.Width, _imgSize.Height);
-                        RefreshThumbnail(controlName, newImg);
+                        if (entry.Value.Equals(fileName))
+                        {
+                            // This runs once for each box holding this file, so a file that was added
+                            // twice gets a thumbnail in both boxes.
+                            using (Image source = Image.FromFile(fileName))
+                            {
+                                Image newImg = TwUtil.ResizeImageWithAspect(source, _imgSize.Width, _imgSize.Height);
+                                RefreshThumbnail(entry.Key, newImg);
+                            }
+                        }
                     }
+                }
+                catch (System.Exception e)
+                {
+                    // A file that cannot be read keeps its placeholder, and the other files still load.
+                    System.Console.WriteLine(Consts.Consts.ImageFileNullExceptionMsg + e.Message);
                 }
             }
         }

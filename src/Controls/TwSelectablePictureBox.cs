@@ -304,6 +304,21 @@ namespace BelreTo.Controls
                     fWidthChange = m_vecMousePosition.X - vecLocation.X;
                 }
 
+                // An edge dragged inwards stops at the minimum size, short of the opposite edge,
+                // so the size never turns negative.
+                if (fWidthChange < 0f && m_rectSelectionBegin.Size.Width + fWidthChange < m_vecMinSize.Width)
+                {
+                    fWidthChange = Math.Min(0f, m_vecMinSize.Width - m_rectSelectionBegin.Size.Width);
+                    if (HasFlag(m_eCurrentModeTemp, eSelectionMode.ResizingRectangleLeft))
+                        fXChange = -fWidthChange;
+                }
+                if (fHeightChange < 0f && m_rectSelectionBegin.Size.Height + fHeightChange < m_vecMinSize.Height)
+                {
+                    fHeightChange = Math.Min(0f, m_vecMinSize.Height - m_rectSelectionBegin.Size.Height);
+                    if (HasFlag(m_eCurrentModeTemp, eSelectionMode.ResizingRectangleTop))
+                        fYChange = -fHeightChange;
+                }
+
                 // Draw the rectangle.                                              //
                 m_rectSelRegion.Location = new PointF(m_rectSelectionBegin.X + fXChange, m_rectSelectionBegin.Y + fYChange);
                 m_rectSelRegion.Size = new SizeF(m_rectSelectionBegin.Size.Width + fWidthChange, m_rectSelectionBegin.Size.Height + fHeightChange);

@@ -315,6 +315,12 @@ namespace BelreTo.Tests
                 Drag(box, new Point(40, 40), new Point(50, 45));
                 Assert.Equal(new RectangleF(40, 30, 140, 120), box.GetSelectionRectangleF());
 
+                // A handle dragged past the opposite edge stops at the minimum size of 20.
+                Drag(box, new Point(90, 45), new Point(0, 45));
+                Assert.Equal(new RectangleF(40, 30, 40, 120), box.GetSelectionRectangleF());
+                Drag(box, new Point(30, 15), new Point(30, 140));
+                Assert.Equal(new RectangleF(40, 110, 40, 40), box.GetSelectionRectangleF());
+
                 Color inside = TestUi.Paint(box).GetPixel(50, 50);
                 Assert.True(inside.B > 200 && inside.R < 120);
             }

@@ -105,6 +105,13 @@ namespace BelreTo.Tests
 
                 ClickTileButton(view, 0, "trashButton_");
                 Assert.Equal(new Image[] { c, a }, view.Items.Select(i => i.OriginalImage));
+                // The selection stays on its image as tiles are removed or moved past it.
+                Assert.Equal(new Image[] { c }, view.SelectedItems.Select(i => i.OriginalImage));
+                ClickTileButton(view, 1, "arrowLeftButton");
+                Assert.Equal(new Image[] { c }, view.SelectedItems.Select(i => i.OriginalImage));
+                ClickTileButton(view, 0, "arrowRightButton");
+                Assert.Equal(new Image[] { c, a }, view.Items.Select(i => i.OriginalImage));
+                Assert.Equal(new Image[] { c }, view.SelectedItems.Select(i => i.OriginalImage));
             }
         }
 
@@ -150,7 +157,9 @@ namespace BelreTo.Tests
             TwImageListView view = new TwImageListView { Size = new Size(900, 150) };
             Bitmap a = UtilTests.Filled(40, 30, Color.Red), b = UtilTests.Filled(40, 30, Color.Green), c = UtilTests.Filled(40, 30, Color.Blue);
             List<int> clicked = new List<int>();
+            List<TwImageEventArgs> edited = new List<TwImageEventArgs>();
             view.OnItemClick += (s, e) => clicked.Add(e.ImageId);
+            view.OnItemEditClick += (s, e) => edited.Add(e);
             using (TestUi.Host(view))
             {
                 view.AddImage(a);
@@ -171,8 +180,10 @@ namespace BelreTo.Tests
                 Assert.Equal(new[] { 2 }, clicked);
                 choose(0, 0);
                 Assert.Equal(new Image[] { c, a }, view.Items.Select(i => i.OriginalImage));
-                choose(0, 4);
-                Assert.Empty(view.Items);
+                choose(1, 4);
+                Assert.Equal(1, edited.Single().ImageId);
+                Assert.Same(a, edited.Single().Image);
+                Assert.Equal(new Image[] { c, a }, view.Items.Select(i => i.OriginalImage));
             }
         }
 
@@ -219,12 +230,14 @@ namespace BelreTo.Tests
             using (TestUi.Host(page))
             {
                 Assert.NotNull(Panel(page).Controls["btnAddImage"]);
-                Load(page, "/tmp/book.pdf", TempPng(Color.Red));
+                // A file that cannot be read keeps its placeholder; the files after it still load.
+                Load(page, "/tmp/book.pdf", TempFile("broken.png", p => File.WriteAllText(p, "not an image")), TempPng(Color.Red));
 
-                Assert.Equal(3, Boxes(page).Count);
+                Assert.Equal(4, Boxes(page).Count);
                 Image placeholder = TestUi.Field<Image>(page, "_addImgImage");
-                Assert.True(TestUi.WaitFor(() => Boxes(page).All(b => b.BackgroundImage != placeholder)));
-                Assert.Equal(3, page.ImageCount);
+                Assert.True(TestUi.WaitFor(() => Boxes(page).Count(b => b.BackgroundImage != placeholder) == 3));
+                Assert.Same(placeholder, Boxes(page)[2].BackgroundImage);
+                Assert.Equal(4, page.ImageCount);
             }
         }
 
@@ -390,10 +403,11 @@ namespace BelreTo.Tests
                 Assert.Equal(Color.Red.ToArgb(), memory.GetPixel(29, 0).ToArgb());
                 Assert.True(choose(0));
                 Assert.Equal(Color.Red.ToArgb(), memory.GetPixel(0, 0).ToArgb());
-                // libgdiplus leaves a bitmap with alpha unflipped, so only the rebuilt thumbnail
-                // shows the mirror and the 180 degree turn here.
-                Assert.True(choose(2));
                 Assert.True(choose(3));
+                Assert.Equal(Color.Red.ToArgb(), memory.GetPixel(39, 29).ToArgb());
+                // libgdiplus leaves a bitmap with alpha unflipped, so only the rebuilt thumbnail
+                // shows the mirror here.
+                Assert.True(choose(2));
                 Assert.Same(memory, page.GetAllImages().Single().OriginalImage);
 
                 choose(4);
