@@ -89,9 +89,10 @@ namespace BelreTo.Forms
             if (!c.af.aim(12))
                 return;
             bool handled = false;
-            // 132 and 512 are WM_NCHITTEST and WM_MOUSEMOVE. For a match, the resize hit code goes
-            // into m.Result and the base handler is skipped.
-            if (m.Msg == 132 || m.Msg == 512)
+            // 132 is WM_NCHITTEST, whose point is in screen coordinates. For a match, the resize
+            // hit code goes into m.Result and the base handler is skipped. Other messages, mouse
+            // moves among them, always reach the base handler.
+            if (m.Msg == 132)
             {
                 Size size1 = this.Size;
                 IntPtr lparam = m.LParam;
@@ -142,6 +143,7 @@ namespace BelreTo.Forms
             // The 3-pixel pen is centered on the path, so at (1,1) its outer edge lands on pixel
             // 0. At width 800 the right stroke covers x 797-799.
             e.Graphics.DrawRectangle(pen, 1, 1, this.Width - 3, this.Height - 3);
+            pen.Dispose();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -176,8 +178,12 @@ namespace BelreTo.Forms
             graphicsPath.AddLine(this.Width, this.Height, 0, this.Height);
             graphicsPath.AddLine(0, this.Height, 0, 0);
             graphicsPath.CloseFigure();
-            // The region covers the full bounds and is rebuilt at each new size.
+            // The region covers the full bounds and is rebuilt at each new size; the path and the
+            // region it replaces are released.
+            Region oldRegion = this.Region;
             this.Region = new Region(graphicsPath);
+            graphicsPath.Dispose();
+            oldRegion?.Dispose();
             this.Invalidate();
         }
 
@@ -189,6 +195,7 @@ namespace BelreTo.Forms
             if (sizableAeroForm == null)
                 return;
             sizableAeroForm.Dispose();
+            sizableAeroForm = null;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -35,14 +35,14 @@ public class TwSizableAeroForm : Form
     }
 
     /// <summary>
-    /// Inverse of UpdateChildForm: a child at (108, 51) places this form at (100, 50) when the
-    /// border is sizable.
+    /// Inverse of UpdateChildForm: a child at (108, 51) places this form at (100, 50) when
+    /// composition is on and the border is sizable; otherwise the form takes the child's location.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
     internal void UpdateLocationFromChild()
     {
         Point location;
-        if (this.FormBorderStyle == FormBorderStyle.Sizable)
+        if (TwUtil.IsAeroEnabled() && this.FormBorderStyle == FormBorderStyle.Sizable)
         {
             location = this.childForm.Location;
             int left = location.X - 8;
@@ -93,15 +93,16 @@ public class TwSizableAeroForm : Form
 
     /// <summary>
     /// Regrows this form from the child's size on each paint, so a child change in size is followed
-    /// on the next redraw.
+    /// on the next redraw. The margins are those UpdateChildForm leaves.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void Form_Paint(object sender, EventArgs e)
     {
+        Size margin = TwUtil.IsAeroEnabled() && this.FormBorderStyle == FormBorderStyle.Sizable ? new Size(16, 9) : Size.Empty;
         Size size = this.childForm.Size;
-        int width = size.Width + 16;
+        int width = size.Width + margin.Width;
         size = this.childForm.Size;
-        this.Size = new Size(width, size.Height + 9);
+        this.Size = new Size(width, size.Height + margin.Height);
         if (TwUtil.IsAeroEnabled())
         {
             DwmDropShadow.DropShadowToWindow(this);
@@ -144,7 +145,8 @@ public class TwSizableAeroForm : Form
     {
         if (this.resizing)
         {
-            this.childForm.Size = new Size(this.Size.Width - 16, this.Size.Height - 9);
+            Size margin = TwUtil.IsAeroEnabled() && this.FormBorderStyle == FormBorderStyle.Sizable ? new Size(16, 9) : Size.Empty;
+            this.childForm.Size = new Size(this.Size.Width - margin.Width, this.Size.Height - margin.Height);
         }
     }
 
@@ -156,7 +158,9 @@ public class TwSizableAeroForm : Form
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void Form_Move(object sender, EventArgs e)
     {
-        this.childForm.Location = new Point(this.Location.X + 8, this.Location.Y + 1);
+        // The child keeps the place UpdateChildForm gives it.
+        Size margin = TwUtil.IsAeroEnabled() && this.FormBorderStyle == FormBorderStyle.Sizable ? new Size(8, 1) : Size.Empty;
+        this.childForm.Location = new Point(this.Location.X + margin.Width, this.Location.Y + margin.Height);
     }
 
     /// <summary>

@@ -73,7 +73,9 @@ namespace BelreTo.Forms
         protected override void WndProc(ref System.Windows.Forms.Message m)
         {
             bool flag = false;
-            if (m.Msg == 132 || m.Msg == 512)
+            // Only WM_NCHITTEST (132) carries a screen point to hit-test; mouse moves reach the
+            // base handler.
+            if (m.Msg == 132)
             {
                 Size size = Size;
                 Point point = PointToClient(new Point(m.LParam.ToInt32()));
@@ -143,6 +145,7 @@ namespace BelreTo.Forms
                 int left = offset.X - 1;
                 offset = ChildOffset;
                 graphics.DrawRectangle(pen, left, offset.Y - 1, ChildForm.Width + 1, ChildForm.Height + 1);
+                pen.Dispose();
             }
         }
 
@@ -157,7 +160,10 @@ namespace BelreTo.Forms
             graphicsPath.AddLine(Width, Height, 0, Height);
             graphicsPath.AddLine(0, Height, 0, 0);
             graphicsPath.CloseFigure();
+            Region oldRegion = this.Region;
             this.Region = new Region(graphicsPath);
+            graphicsPath.Dispose();
+            oldRegion?.Dispose();
             this.Invalidate();
         }
 

@@ -51,6 +51,16 @@ namespace BelreTo.Tests
             return (int)TestUi.Send(form, Message.Create(form.Handle, 132, IntPtr.Zero, (IntPtr)((screen.Y << 16) | screen.X))).Result;
         }
 
+        /// <summary>A mouse move inside the form, at the client point that lies where the screen point of an edge would.</summary>
+        private static bool MouseMoveReachesForm(Form form)
+        {
+            Point inside = form.PointToScreen(new Point(2, form.Height / 2));
+            bool moved = false;
+            form.MouseMove += (s, e) => moved = true;
+            TestUi.Send(form, Message.Create(form.Handle, 512, IntPtr.Zero, (IntPtr)((inside.Y << 16) | inside.X)));
+            return moved;
+        }
+
         private static int[] EdgeCodes(Form form)
         {
             int w = form.Width, h = form.Height;
@@ -96,6 +106,7 @@ namespace BelreTo.Tests
                 Assert.Equal(ResizeCodes, EdgeCodes(toolWindow));
                 Assert.DoesNotContain(EdgeCodes(fixedForm), code => code >= 10 && code <= 17);
                 Assert.DoesNotContain(HitTest(sizable, 200, 150), ResizeCodes);
+                Assert.True(MouseMoveReachesForm(sizable));
             }
         }
 
@@ -223,20 +234,22 @@ namespace BelreTo.Tests
                 aero.UpdateChildForm();
                 Assert.Equal(new Size(800, 450), child.Size);
 
+                // Without composition the child matches the form exactly, as it moves and is resized.
                 child.Location = new Point(108, 51);
                 aero.UpdateLocationFromChild();
-                Assert.Equal(new Point(100, 50), aero.Location);
+                Assert.Equal(new Point(108, 51), aero.Location);
                 aero.Location = new Point(200, 60);
-                Assert.Equal(new Point(208, 61), child.Location);
+                Assert.Equal(new Point(200, 60), child.Location);
 
                 TestUi.Call(aero, "OnResizeBegin", EventArgs.Empty);
                 aero.Size = new Size(500, 300);
-                Assert.Equal(new Size(484, 291), child.Size);
+                Assert.Equal(new Size(500, 300), child.Size);
                 TestUi.Call(aero, "OnResizeEnd", EventArgs.Empty);
 
                 aero.Show();
+                child.Size = new Size(480, 290);
                 TestUi.Paint(aero);
-                Assert.Equal(new Size(500, 300), aero.Size);
+                Assert.Equal(new Size(480, 290), aero.Size);
 
                 aero.sizeAndMove = true;
                 Message hitTest = Message.Create(aero.Handle, 132, IntPtr.Zero, (IntPtr)42);
@@ -254,6 +267,7 @@ namespace BelreTo.Tests
                 form.Show();
                 Application.DoEvents();
                 Assert.Equal(ResizeCodes, EdgeCodes(form));
+                Assert.True(MouseMoveReachesForm(form));
                 Assert.True(TestUi.Near(Color.Red, TestUi.Paint(form).GetPixel(200, 150), 5));
             }
         }
