@@ -54,13 +54,16 @@ namespace BelreTo.Data
                         // multi-page source image.
                         image.Save(stream, ImageFormat.Tiff);
                         
-                        return (Bitmap)Image.FromStream(stream);
+                        Bitmap page = (Bitmap)Image.FromStream(stream);
+                        image.Dispose();
+                        return page;
                     }
                     catch (Exception e)
                     {
                         Console.WriteLine("Bitmap image creation failed: " + e.Message);
                     }
                 }
+                image.Dispose();
             }
             
             return null;

@@ -48,7 +48,9 @@ namespace BelreTo.Fonts
             FontFamily family = FindPrivateFont(name);
             if (family != null)
                 return family;
-            LoadPrivateFonts();
+            // The embedded font is added only once, whatever name is asked for.
+            if (privateFonts.Families.Length == 0)
+                LoadPrivateFonts();
             // May still return null if the embedded font's family name differs from the name asked
             // for.
             return FindPrivateFont(name);

@@ -381,6 +381,7 @@ namespace BelreTo.Utils {
 			int          target = FreeImage.GetPageCount(fp);
 			// The TIFF is closed without saving changes before the stream is released.
 			FreeImage.CloseMultiBitmap(fp, FREE_IMAGE_SAVE_FLAGS.TIFF_NONE);
+			FreeImage.CloseMemory(ho);
 			fp.SetNull();
 			stream.Close();
 			return target;
@@ -396,9 +397,9 @@ namespace BelreTo.Utils {
 			var          fp     = FreeImage.LoadMultiBitmapFromStream(stream, FREE_IMAGE_FORMAT.FIF_TIFF, FREE_IMAGE_LOAD_FLAGS.DEFAULT, out ho);
 			FreeImage.GetPageCount(fp);
 			var          _fip   = FreeImage.LockPage(fp, page);
-			// The chosen page goes through a fixed temp file name, so concurrent calls share and
-			// overwrite the same file.
-			string       tempty = Path.GetTempPath() + "temp_img_tiff.bmp";
+			// The chosen page goes through a temp file of its own, so concurrent calls do not share
+			// one.
+			string       tempty = Path.GetTempPath() + "temp_img_tiff_" + Guid.NewGuid().ToString("N") + ".bmp";
 			FreeImage.Save(FREE_IMAGE_FORMAT.FIF_BMP, _fip, tempty, FREE_IMAGE_SAVE_FLAGS.TIFF_NONE);
 			FreeImage.UnlockPage(fp, _fip, false);
 			FreeImage.CloseMultiBitmapEx(ref fp);
