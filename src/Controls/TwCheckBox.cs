@@ -249,6 +249,7 @@ namespace BelreTo.Controls
             StringFormat sfFormat = new StringFormat();
             g.DrawString(m_DisplayValue, this.Font, brush, TextMargin, textY, sfFormat);
             brush.Dispose();
+            sfFormat.Dispose();
         }
 
         /// <summary>
@@ -327,7 +328,8 @@ namespace BelreTo.Controls
             int borderX = this.Height / 2 - CheckBoxSize / 2;
             // The check image is drawn at its resource size scaled for DPI, starting at the same
             // offset as the unchecked box.
-            g.DrawImage(GetCheckImage(), borderX, borderX, TwUtil.GetDPIScaledValue(GetCheckImage().Width), TwUtil.GetDPIScaledValue(GetCheckImage().Height));
+            using (Image checkImage = GetCheckImage())
+                g.DrawImage(checkImage, borderX, borderX, TwUtil.GetDPIScaledValue(checkImage.Width), TwUtil.GetDPIScaledValue(checkImage.Height));
 
             // 鼠标悬停且未按下时绘制边框
             if (m_IsMouseHover && !m_IsPressed)

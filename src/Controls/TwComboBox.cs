@@ -242,11 +242,16 @@ namespace BelreTo.Controls
         {
             base.OnMouseLeave(e);
             this.cursorOnControl = false;
+            // The hover border is taken away at once.
+            this.Invalidate();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void OnMouseMove(MouseEventArgs e)
         {
             base.OnMouseMove(e);
+            // The hover border is drawn as soon as the pointer comes onto the control.
+            if (!this.cursorOnControl)
+                this.Invalidate();
             this.cursorOnControl = true;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -124,7 +124,10 @@ public class TwNumInputBoxNew : NumericUpDown
 		base.OnHandleCreated(e);
 		// Entering the parent or the text box means the pointer has left the custom buttons, so
 		// hover is cleared.
+		// A new handle subscribes again, so the earlier subscription is dropped first.
+		Parent.MouseEnter -= new EventHandler(Child_MouseEnter);
 		Parent.MouseEnter += new EventHandler(Child_MouseEnter);
+		inputTextBox.MouseEnter -= new EventHandler(Child_MouseEnter);
 		inputTextBox.MouseEnter += new EventHandler(Child_MouseEnter);
 	}
 
@@ -140,8 +143,8 @@ public class TwNumInputBoxNew : NumericUpDown
 	protected override void OnResize(EventArgs e)
 	{
 		base.OnResize(e);
-		// This offset of 6 is not DPI-scaled, unlike the one set in OnLayoutChanged.
-		Controls[1].Location = new Point(Controls[1].Location.X, 6);
+		// The offset of 6 is DPI-scaled, as the one set in OnLayoutChanged.
+		Controls[1].Location = new Point(Controls[1].Location.X, TwUtil.GetDPIScaledValue(6));
 		Height = TwUtil.GetDPIScaledValue(32);
 	}
 

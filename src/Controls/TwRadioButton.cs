@@ -144,6 +144,7 @@ namespace BelreTo.Controls
             graphics.DrawString(Text, Font, brush, buttonSize, y, stringFormat);
 
             brush.Dispose();
+            stringFormat.Dispose();
         }
 
         private Color getTextColor()
@@ -218,7 +219,7 @@ namespace BelreTo.Controls
             g.CompositingQuality = CompositingQuality.HighQuality;
 
             // Throws if currentStyle has not been assigned before a checked button paints.
-            using (pen = new Pen(new SolidBrush(currentStyle.GetControlHighlightColor()), Utils.TwUtil.GetDPIScaledValue(2)))
+            using (pen = new Pen(currentStyle.GetControlHighlightColor(), Utils.TwUtil.GetDPIScaledValue(2)))
             {
                 circleSize = Utils.TwUtil.GetDPIScaledValue(10);
 
@@ -227,7 +228,7 @@ namespace BelreTo.Controls
 
                 drawCircleOutline(g, pen, centerX, centerY, circleSize); //draw the highlighted circle
 
-                drawCircleFilled(g, new SolidBrush(Color.Black), centerX, centerY, Utils.TwUtil.GetDPIScaledValue(6)); //draw an inner circle
+                drawCircleFilled(g, Brushes.Black, centerX, centerY, Utils.TwUtil.GetDPIScaledValue(6)); //draw an inner circle
             }
 
             //draw the knob border while hovered

@@ -268,12 +268,12 @@ namespace BelreTo.Controls
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override void OnLeave(EventArgs e)
+		protected override void OnMouseLeave(EventArgs e)
 		{
-			// Hover and pressed visuals are reset when the control stops tracking the pointer, so
-			// the thumb does not stay highlighted.
+			// Hover and pressed visuals are reset when the pointer leaves the control, so the
+			// thumb does not stay highlighted; losing focus resets them in OnLostFocus.
 			this.isMouseOverIndicator = false;
-			base.OnLeave(e);
+			base.OnMouseLeave(e);
 			this.Invalidate();
 		}
 
@@ -315,7 +315,9 @@ namespace BelreTo.Controls
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private Rectangle GetTrackBarRect()
 		{
-			return new Rectangle(this.GetTrackBarLocation(), this.GetTrackBarImage().Size);
+			// The thumb is drawn at its image size scaled for DPI, and hit-tested the same.
+			Image trackBarImage = this.GetTrackBarImage();
+			return new Rectangle(this.GetTrackBarLocation(), new Size(TwUtil.GetDPIScaledValue(trackBarImage.Width), TwUtil.GetDPIScaledValue(trackBarImage.Height)));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using BelreTo.Controls;
 using BelreTo.Styles;
@@ -71,11 +72,21 @@ namespace BelreTo.Tests
         [Fact]
         public void FlatTabControlDrawsTabsWithHighlightUnderTheSelected()
         {
-            TwFlatTabControl tabs = new TwFlatTabControl { Size = new Size(400, 200) };
+            TwFlatTabControl tabs = new TwFlatTabControl { Location = new Point(30, 20), Size = new Size(400, 200) };
             tabs.TabPages.Add("First");
             tabs.TabPages.Add("Second");
             using (TestUi.Host(tabs))
             {
+                // The page area the native control asks for is widened in the control's own
+                // coordinates, wherever the control stands (TCM_ADJUSTRECT).
+                IntPtr rect = Marshal.AllocHGlobal(16);
+                Marshal.Copy(new[] { 0, 0, tabs.Width, tabs.Height }, 0, rect, 4);
+                TestUi.Send(tabs, Message.Create(tabs.Handle, 0x1328, IntPtr.Zero, rect));
+                int[] adjusted = new int[4];
+                Marshal.Copy(rect, adjusted, 0, 4);
+                Marshal.FreeHGlobal(rect);
+                Assert.Equal(new[] { -3, -5, tabs.Width + 10, tabs.Height + 4 }, adjusted);
+
                 Bitmap face = TestUi.Paint(tabs);
                 Rectangle selected = tabs.GetTabRect(0);
                 Rectangle other = tabs.GetTabRect(1);
