@@ -42,7 +42,7 @@ public class TwSizableAeroForm : Form
     internal void UpdateLocationFromChild()
     {
         Point location;
-        if (TwUtil.IsAeroEnabled() && this.FormBorderStyle == FormBorderStyle.Sizable)
+        if (this.HasMargins())
         {
             location = this.childForm.Location;
             int left = location.X - 8;
@@ -65,7 +65,7 @@ public class TwSizableAeroForm : Form
     {
         Size size;
         Point location;
-        if (TwUtil.IsAeroEnabled() && this.FormBorderStyle == FormBorderStyle.Sizable)
+        if (this.HasMargins())
         {
             size = this.Size;
             int width = size.Width - 16;
@@ -92,13 +92,23 @@ public class TwSizableAeroForm : Form
     }
 
     /// <summary>
+    /// The child is kept inside margins only when composition is on and the border is sizable;
+    /// otherwise it matches this form exactly.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private bool HasMargins()
+    {
+        return TwUtil.IsAeroEnabled() && this.FormBorderStyle == FormBorderStyle.Sizable;
+    }
+
+    /// <summary>
     /// Regrows this form from the child's size on each paint, so a child change in size is followed
     /// on the next redraw. The margins are those UpdateChildForm leaves.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void Form_Paint(object sender, EventArgs e)
     {
-        Size margin = TwUtil.IsAeroEnabled() && this.FormBorderStyle == FormBorderStyle.Sizable ? new Size(16, 9) : Size.Empty;
+        Size margin = this.HasMargins() ? new Size(16, 9) : Size.Empty;
         Size size = this.childForm.Size;
         int width = size.Width + margin.Width;
         size = this.childForm.Size;
@@ -145,7 +155,7 @@ public class TwSizableAeroForm : Form
     {
         if (this.resizing)
         {
-            Size margin = TwUtil.IsAeroEnabled() && this.FormBorderStyle == FormBorderStyle.Sizable ? new Size(16, 9) : Size.Empty;
+            Size margin = this.HasMargins() ? new Size(16, 9) : Size.Empty;
             this.childForm.Size = new Size(this.Size.Width - margin.Width, this.Size.Height - margin.Height);
         }
     }
@@ -159,7 +169,7 @@ public class TwSizableAeroForm : Form
     private void Form_Move(object sender, EventArgs e)
     {
         // The child keeps the place UpdateChildForm gives it.
-        Size margin = TwUtil.IsAeroEnabled() && this.FormBorderStyle == FormBorderStyle.Sizable ? new Size(8, 1) : Size.Empty;
+        Size margin = this.HasMargins() ? new Size(8, 1) : Size.Empty;
         this.childForm.Location = new Point(this.Location.X + margin.Width, this.Location.Y + margin.Height);
     }
 
