@@ -94,11 +94,10 @@ namespace BelreTo.Forms
             // moves among them, always reach the base handler.
             if (m.Msg == 132)
             {
-                Size size1 = this.Size;
-                IntPtr lparam = m.LParam;
+                Size size = this.Size;
                 // Point(int) takes x from the low 16 bits and y from the high 16 bits of the
                 // packed value.
-                Point point = new Point(lparam.ToInt32());
+                Point point = new Point(m.LParam.ToInt32());
                 Point client = this.PointToClient(point);
                 // Keys are the Win32 hit-test codes HTLEFT (10) to HTBOTTOMRIGHT (17), each over a
                 // 10-pixel band. The corners are 10x10 and the edges exclude them, so no two
@@ -106,14 +105,14 @@ namespace BelreTo.Forms
                 // bottom-right band spans x 790-799, y 440-449.
                 Dictionary<uint, Rectangle> dictionary = new Dictionary<uint, Rectangle>()
                 {
-                    { 16U, new Rectangle(0, size1.Height - 10, 10, 10) },
-                    { 15U, new Rectangle(10, size1.Height - 10, size1.Width - 20, 10) },
-                    { 17U, new Rectangle(size1.Width - 10, size1.Height - 10, 10, 10) },
-                    { 11U, new Rectangle(size1.Width - 10, 10, 10, size1.Height - 20) },
-                    { 14U, new Rectangle(size1.Width - 10, 0, 10, 10) },
-                    { 12U, new Rectangle(10, 0, size1.Width - 20, 10) },
+                    { 16U, new Rectangle(0, size.Height - 10, 10, 10) },
+                    { 15U, new Rectangle(10, size.Height - 10, size.Width - 20, 10) },
+                    { 17U, new Rectangle(size.Width - 10, size.Height - 10, 10, 10) },
+                    { 11U, new Rectangle(size.Width - 10, 10, 10, size.Height - 20) },
+                    { 14U, new Rectangle(size.Width - 10, 0, 10, 10) },
+                    { 12U, new Rectangle(10, 0, size.Width - 20, 10) },
                     { 13U, new Rectangle(0, 0, 10, 10) },
-                    { 10U, new Rectangle(0, 10, 10, size1.Height - 20) }
+                    { 10U, new Rectangle(0, 10, 10, size.Height - 20) }
                 };
                 foreach (KeyValuePair<uint, Rectangle> current in dictionary)
                 {
@@ -219,7 +218,7 @@ namespace BelreTo.Forms
             // Hidden first, then shown again with the shadow as owner. An owned window stays above
             // its owner, so the shadow stays behind.
             this.Visible = false;
-            this.Show((IWin32Window)sizableAeroForm);
+            this.Show(sizableAeroForm);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

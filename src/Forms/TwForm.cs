@@ -86,7 +86,7 @@ namespace BelreTo.Forms
                 base.Icon = value;
                 // Reads the property just assigned, so a null icon throws here instead of clearing
                 // the picture.
-                pyIcon.BackgroundImage = Icon.ToBitmap();
+                pbIcon.BackgroundImage = Icon.ToBitmap();
             }
         }
 
@@ -130,13 +130,13 @@ namespace BelreTo.Forms
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            pyIcon.Visible = ShowIcon;
+            pbIcon.Visible = ShowIcon;
             SetTitleLocation();
 
             // Hidden buttons are also disabled so they cannot be clicked; the close button is
             // always shown.
-            RenderServerNCPaint(pbMinimize, MinimizeBox);
-            RenderServerNCPaint(pbMaximize, MaximizeBox);
+            ShowTitleButton(pbMinimize, MinimizeBox);
+            ShowTitleButton(pbMaximize, MaximizeBox);
             // Runs at load so that controls added after construction also get the style set
             // beforehand by SetTwStyle.
             FillTwStyleForControlCollection(Controls);
@@ -168,7 +168,7 @@ namespace BelreTo.Forms
             }
         }
 
-        private void RenderServerNCPaint(PictureBox pictureBox, bool state)
+        private void ShowTitleButton(PictureBox pictureBox, bool state)
         {
             if (pictureBox != null)
             {
@@ -320,7 +320,7 @@ namespace BelreTo.Forms
         private IContainer components = null;
 
         private Panel pnlTitle;
-        private PictureBox pyIcon;
+        private PictureBox pbIcon;
         private PictureBox pbMaximize;
         private PictureBox pbMinimize;
         private Label lblTitle;
@@ -329,13 +329,13 @@ namespace BelreTo.Forms
         private void InitializeComponent()
         {
             pnlTitle = new Panel();
-            pyIcon = new PictureBox();
+            pbIcon = new PictureBox();
             pbMinimize = new PictureBox();
             pbMaximize = new PictureBox();
             lblTitle = new Label();
             pbClose = new PictureBox();
             pnlTitle.SuspendLayout();
-            ((ISupportInitialize)pyIcon).BeginInit();
+            ((ISupportInitialize)pbIcon).BeginInit();
             ((ISupportInitialize)pbMinimize).BeginInit();
             ((ISupportInitialize)pbMaximize).BeginInit();
             ((ISupportInitialize)pbClose).BeginInit();
@@ -345,7 +345,7 @@ namespace BelreTo.Forms
             ContainterForm.Dock = DockStyle.Bottom;
             ContainterForm.Location = new Point(0, 28);
 
-            pnlTitle.Controls.Add(pyIcon);
+            pnlTitle.Controls.Add(pbIcon);
             pnlTitle.Controls.Add(pbMinimize);
             pnlTitle.Controls.Add(pbMaximize);
             pnlTitle.Controls.Add(lblTitle);
@@ -361,12 +361,12 @@ namespace BelreTo.Forms
             pnlTitle.MouseMove += pnlTitle_MouseMove;
             pnlTitle.MouseUp += pnlTitle_MouseUp;
 
-            pyIcon.BackgroundImageLayout = ImageLayout.Stretch;
-            pyIcon.Location = new Point(3, 4);
-            pyIcon.Name = c.af.ain(1970);
-            pyIcon.Size = new Size(24, 24);
-            pyIcon.TabIndex = 9;
-            pyIcon.TabStop = false;
+            pbIcon.BackgroundImageLayout = ImageLayout.Stretch;
+            pbIcon.Location = new Point(3, 4);
+            pbIcon.Name = c.af.ain(1970);
+            pbIcon.Size = new Size(24, 24);
+            pbIcon.TabIndex = 9;
+            pbIcon.TabStop = false;
 
             pbMinimize.BackgroundImageLayout = ImageLayout.Center;
             pbMinimize.Dock = DockStyle.Right;
@@ -425,7 +425,7 @@ namespace BelreTo.Forms
             Controls.SetChildIndex(ContainterForm, 0);
             pnlTitle.ResumeLayout(false);
             pnlTitle.PerformLayout();
-            ((ISupportInitialize)pyIcon).EndInit();
+            ((ISupportInitialize)pbIcon).EndInit();
             ((ISupportInitialize)pbMinimize).EndInit();
             ((ISupportInitialize)pbMaximize).EndInit();
             ((ISupportInitialize)pbClose).EndInit();

@@ -41,19 +41,12 @@ public class TwSizableAeroForm : Form
     [MethodImpl(MethodImplOptions.NoInlining)]
     internal void UpdateLocationFromChild()
     {
-        Point location;
         if (this.HasMargins())
         {
-            location = this.childForm.Location;
-            int left = location.X - 8;
-            location = this.childForm.Location;
-            this.Location = new Point(left, location.Y - 1);
+            this.Location = new Point(this.childForm.Location.X - 8, this.childForm.Location.Y - 1);
             return;
         }
-        location = this.childForm.Location;
-        int x = location.X;
-        location = this.childForm.Location;
-        this.Location = new Point(x, location.Y);
+        this.Location = this.childForm.Location;
     }
 
     /// <summary>
@@ -63,29 +56,15 @@ public class TwSizableAeroForm : Form
     [MethodImpl(MethodImplOptions.NoInlining)]
     internal void UpdateChildForm()
     {
-        Size size;
-        Point location;
         if (this.HasMargins())
         {
-            size = this.Size;
-            int width = size.Width - 16;
-            size = this.Size;
-            this.childForm.Size = new Size(width, size.Height - 9);
-            location = this.Location;
-            int left = location.X + 8;
-            location = this.Location;
-            this.childForm.Location = new Point(left, location.Y + 1);
+            this.childForm.Size = new Size(this.Size.Width - 16, this.Size.Height - 9);
+            this.childForm.Location = new Point(this.Location.X + 8, this.Location.Y + 1);
         }
         else
         {
-            size = this.Size;
-            int width = size.Width;
-            size = this.Size;
-            this.childForm.Size = new Size(width, size.Height);
-            location = this.Location;
-            int left = location.X;
-            location = this.Location;
-            this.childForm.Location = new Point(left, location.Y);
+            this.childForm.Size = this.Size;
+            this.childForm.Location = this.Location;
         }
         // Raised after every move so the child stays drawn above this form.
         this.childForm.BringToFront();
@@ -109,10 +88,7 @@ public class TwSizableAeroForm : Form
     private void Form_Paint(object sender, EventArgs e)
     {
         Size margin = this.HasMargins() ? new Size(16, 9) : Size.Empty;
-        Size size = this.childForm.Size;
-        int width = size.Width + margin.Width;
-        size = this.childForm.Size;
-        this.Size = new Size(width, size.Height + margin.Height);
+        this.Size = new Size(this.childForm.Size.Width + margin.Width, this.childForm.Size.Height + margin.Height);
         if (TwUtil.IsAeroEnabled())
         {
             DwmDropShadow.DropShadowToWindow(this);
@@ -184,14 +160,13 @@ public class TwSizableAeroForm : Form
         {
             if (TwUtil.IsAeroEnabled())
             {
-                int style = 4194304;
-                CreateParams @params = base.CreateParams;
-                @params.Style = @params.Style & ~style;
-                return @params;
+                CreateParams aeroParams = base.CreateParams;
+                aeroParams.Style = aeroParams.Style & ~4194304;
+                return aeroParams;
             }
-            CreateParams params2 = base.CreateParams;
-            params2.ClassStyle = params2.ClassStyle | 131072;
-            return params2;
+            CreateParams shadowParams = base.CreateParams;
+            shadowParams.ClassStyle = shadowParams.ClassStyle | 131072;
+            return shadowParams;
         }
     }
 
@@ -201,8 +176,7 @@ public class TwSizableAeroForm : Form
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected override void WndProc(ref Message m)
     {
-        int msg = m.Msg;
-        if (msg == 132 && this.sizeAndMove)
+        if (m.Msg == 132 && this.sizeAndMove)
         {
             return;
         }

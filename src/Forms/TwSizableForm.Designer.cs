@@ -22,10 +22,10 @@ namespace BelreTo.Forms
 
         private IContainer components;
 
-        private BelreTo.Styles.ITwStyle blocalStyle;
+        private BelreTo.Styles.ITwStyle style;
 
         [DllImport("gdi32.dll", EntryPoint = "CreateRoundRectRgn")]
-        private static extern IntPtr CreateRoundRectRgn(int v, int x, int y, int z, int w1, int h1);
+        private static extern IntPtr CreateRoundRectRgn(int nLeftRect, int nTopRect, int nRightRect, int nBottomRect, int nWidthEllipse, int nHeightEllipse);
 
         [DllImport("dwmapi.dll", EntryPoint = "DwmExtendFrameIntoClientArea")]
         public static extern int DwmExtendFrameIntoClientArea(IntPtr hWnd, ref MARGINS pMarInset);
@@ -72,7 +72,7 @@ namespace BelreTo.Forms
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void WndProc(ref System.Windows.Forms.Message m)
         {
-            bool flag = false;
+            bool handled = false;
             // Only WM_NCHITTEST (132) carries a screen point to hit-test; mouse moves reach the
             // base handler.
             if (m.Msg == 132)
@@ -116,16 +116,15 @@ namespace BelreTo.Forms
                 };
                 foreach (KeyValuePair<uint, Rectangle> keyValuePair in dictionary)
                 {
-                    Rectangle value = keyValuePair.Value;
-                    if (value.Contains(point))
+                    if (keyValuePair.Value.Contains(point))
                     {
                         m.Result = (IntPtr)(long)keyValuePair.Key;
-                        flag = true;
+                        handled = true;
                         break;
                     }
                 }
             }
-            if (!flag)
+            if (!handled)
             {
                 base.WndProc(ref m);
             }
@@ -139,12 +138,8 @@ namespace BelreTo.Forms
             e.Graphics.FillRectangle(Brushes.Red, 0, 0, Width, Height);
             if (ChildForm != null)
             {
-                Graphics graphics = e.Graphics;
-                Pen pen = new Pen(blocalStyle.GetControlHighlightColor());
-                Point offset = ChildOffset;
-                int left = offset.X - 1;
-                offset = ChildOffset;
-                graphics.DrawRectangle(pen, left, offset.Y - 1, ChildForm.Width + 1, ChildForm.Height + 1);
+                Pen pen = new Pen(style.GetControlHighlightColor());
+                e.Graphics.DrawRectangle(pen, ChildOffset.X - 1, ChildOffset.Y - 1, ChildForm.Width + 1, ChildForm.Height + 1);
                 pen.Dispose();
             }
         }

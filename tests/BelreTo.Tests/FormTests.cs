@@ -122,7 +122,7 @@ namespace BelreTo.Tests
                 Application.DoEvents();
 
                 Assert.Equal("Hello", TestUi.Field<Label>(form, "lblTitle").Text);
-                Assert.NotNull(TestUi.Field<PictureBox>(form, "pyIcon").BackgroundImage);
+                Assert.NotNull(TestUi.Field<PictureBox>(form, "pbIcon").BackgroundImage);
                 Assert.True(TestUi.Field<Panel>(form, "pnlTitle").Visible);
                 Assert.Equal(form.Height - TestUi.Field<Panel>(form, "pnlTitle").Height - 2, form.Container.Height);
                 Assert.Equal(Color.Green.ToArgb(), form.Inside.BackColor.ToArgb());
