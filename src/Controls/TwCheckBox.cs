@@ -95,7 +95,7 @@ namespace BelreTo.Controls
         // 复选框状态改变事件
         private void RaiseValueChangedEvent(bool value)
         {
-            EventHandler eventHandler1;
+            EventHandler eventHandler;
             // No listeners are invoked in the designer, so setting Value at design time has no
             // side effects.
             if (DesignMode)
@@ -104,13 +104,13 @@ namespace BelreTo.Controls
             }
             // Handlers live in the EventHandlerList under a static key. If none are registered,
             // the lookup gives null and nothing is called.
-            eventHandler1 = (EventHandler)(valueChangedEventDelegates[EventValueChangedKey]);
+            eventHandler = (EventHandler)(valueChangedEventDelegates[EventValueChangedKey]);
             // 判断eventhandler 是不是等于null
-            if (eventHandler1 == null)
+            if (eventHandler == null)
             {
                 return;
             } 
-            eventHandler1(this, new EventArgs());
+            eventHandler(this, new EventArgs());
         }
         
         // 公开的复选框状态改变的事件

@@ -16,7 +16,7 @@ namespace BelreTo.Controls
     {
         private const int OCM_COMMAND = 0x2111;
         private const int WM_PAINT = 15;
-        private bool phase;
+        private bool hasSelection;
         private string _hintText;
         private ITwStyle _baseStyle;
         private bool cursorOnControl;
@@ -84,7 +84,7 @@ namespace BelreTo.Controls
             base.OnSelectedIndexChanged(e);
             // The prompt text is drawn only while an entry is selected; with SelectedIndex at -1
             // the foreground shows just the arrow.
-            this.phase = this.SelectedIndex != -1;
+            this.hasSelection = this.SelectedIndex != -1;
             // Routing through the PromptText setter trims the text and invalidates, so the chosen
             // entry is repainted as prompt text.
             this.PromptText = this.Text;
@@ -150,7 +150,7 @@ namespace BelreTo.Controls
             {
                 return;
             }
-            if (!this.phase)
+            if (!this.hasSelection)
             {
                 return;
             }

@@ -10,9 +10,9 @@ namespace BelreTo.Controls
     public class TwFlatButton : Control
     {
         /// <summary>
-        /// This field backs BarBackGroundColor despite its name; the value is only stored.
+        /// Backs BarBackGroundColor; the value is only stored.
         /// </summary>
-        private string _buttonBarDockStyle;
+        private string _barBackGroundColor;
         private string _text;
         private Image _buttonImage;
         private ITwStyle _currentStyle;
@@ -30,8 +30,8 @@ namespace BelreTo.Controls
         [Category("Style"), Description("Button style settings")]
         public string BarBackGroundColor
         {
-            get { return _buttonBarDockStyle; }
-            set { _buttonBarDockStyle = value; }
+            get { return _barBackGroundColor; }
+            set { _barBackGroundColor = value; }
         }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible), Browsable(true), Bindable(true), EditorBrowsable(EditorBrowsableState.Always)]
@@ -118,18 +118,18 @@ namespace BelreTo.Controls
                 // icon.
                 var rect = new Rectangle((int)((Width / 2f) - (size.Width / 2f)), (int)((Height / 2f) + TwUtil.GetDPIScaledValue(10)), size.Width, size.Height);
 
-                var Color = _currentStyle.GetButtonTextNormalColor();
+                var textColor = _currentStyle.GetButtonTextNormalColor();
 
                 // Disabled buttons draw their caption in gray instead of the style's normal text
                 // color.
                 if (Enabled == false)
                 {
-                    Color = System.Drawing.Color.Gray;
+                    textColor = Color.Gray;
                 }
 
                 // The text background uses the same style color as BackColor so the caption blends
                 // into the button.
-                TextRenderer.DrawText(graphics, Text, Font, rect, Color, _currentStyle.GetControlForeColor(), textFormatFlags);
+                TextRenderer.DrawText(graphics, Text, Font, rect, textColor, _currentStyle.GetControlForeColor(), textFormatFlags);
             }
 
             if (_isMouseOver)

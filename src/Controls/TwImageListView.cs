@@ -201,8 +201,7 @@ namespace BelreTo.Controls
 
         private void LoadMultipageTiff(String fileFullPath)
         {
-            int pageCount = default;
-            pageCount = TwUtil.GetMultiPageCount(fileFullPath);
+            int pageCount = TwUtil.GetMultiPageCount(fileFullPath);
 
             // Each page is loaded, scaled down and displayed on its own. A failing page is logged
             // and skipped, and the rest still load.
@@ -262,10 +261,10 @@ namespace BelreTo.Controls
         /// </summary>
         private void DrawBorder(PaintEventArgs e)
         {
-            foreach (string m_SelectedImage in m_SelectedImages)
+            foreach (string selectedName in m_SelectedImages)
             {
                 // A lookup by name gives null when no child has that name.
-                Control control = this.Controls[m_SelectedImage];
+                Control control = this.Controls[selectedName];
                 Graphics graph = e.Graphics;
                 SolidBrush brush = new SolidBrush(m_Style.GetControlHighlightColor());
                 Pen pen = new Pen(brush, 3);
@@ -296,10 +295,10 @@ namespace BelreTo.Controls
                 return;
             }
 
-            int dig = 0;
+            int pos = 0;
             foreach (TwImage image in m_Images)
             {
-                DisplayImage(image.PreviewImage, dig++);
+                DisplayImage(image.PreviewImage, pos++);
             }
         }
 

@@ -247,7 +247,7 @@ namespace BelreTo.Controls
             // The count-changed event is raised only when a box was actually removed.
             if (previousCount != _panelView.Controls.Count)
             {
-                HandleSelectedImage();
+                RaiseImageCountChanged();
             }
         }
 
@@ -438,7 +438,7 @@ namespace BelreTo.Controls
                 }
             }
 
-            this.AddSelectedImageFileNames(fileList);
+            this.RaiseAddSelected(fileList);
         }
 
         /// <summary>
@@ -479,7 +479,7 @@ namespace BelreTo.Controls
         /// </summary>
         /// <param name="infoList">selected images</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void AddSelectedImageFileNames(List<IImageInfo> infoList)
+        private void RaiseAddSelected(List<IImageInfo> infoList)
         {
             ImagesEventArgs e = new ImagesEventArgs(infoList);
             EventHandler<ImagesEventArgs> handler = (EventHandler<ImagesEventArgs>)addSelectedDelegates[_addSelectedEvent];
@@ -497,7 +497,7 @@ namespace BelreTo.Controls
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void _btnConfirm_Click(object sender, EventArgs e)
         {
-            this.SelectImage();
+            this.SelectAllImages();
         }
 
         /// <summary>
@@ -583,7 +583,7 @@ namespace BelreTo.Controls
 
             if (previousCount != _panelView.Controls.Count)
             {
-                HandleSelectedImage();
+                RaiseImageCountChanged();
             }
         }
 
@@ -617,7 +617,7 @@ namespace BelreTo.Controls
 
             if (removed)
             {
-                HandleSelectedImage();
+                RaiseImageCountChanged();
             }
         }
 
@@ -637,7 +637,7 @@ namespace BelreTo.Controls
         /// Select all images.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void SelectImage()
+        private void SelectAllImages()
         {
             _fileNameSelectedList.Clear();
 
@@ -752,9 +752,9 @@ namespace BelreTo.Controls
             _btnAddImage.BackColor = Color.White;
             _btnAddImage.BackgroundImage = Resources.ImageZoomIn;
             _btnAddImage.BackgroundImageLayout = ImageLayout.Center;
-            _btnAddImage.Paint += new PaintEventHandler(_btnAdd_Paint);
-            _btnAddImage.MouseEnter += new EventHandler(_btnAni_MouseEnter);
-            _btnAddImage.MouseLeave += new EventHandler(_btnAni_MouseLeave);
+            _btnAddImage.Paint += new PaintEventHandler(_btnAddImage_Paint);
+            _btnAddImage.MouseEnter += new EventHandler(_btnAddImage_MouseEnter);
+            _btnAddImage.MouseLeave += new EventHandler(_btnAddImage_MouseLeave);
             _btnAddImage.Click += new EventHandler(_btnAddImage_Click);
             _panelView.Controls.Add(_btnAddImage);
 
@@ -803,8 +803,8 @@ namespace BelreTo.Controls
 
             // Thumbnails are decoded on a separate thread, so the dialog returns at once and the
             // placeholder icons show while loading goes on.
-            Thread parentThread = new Thread(new ParameterizedThreadStart(this.LazyLoadSelectedFiles));
-            parentThread.Start(fileNames);
+            Thread loadThread = new Thread(new ParameterizedThreadStart(this.LazyLoadSelectedFiles));
+            loadThread.Start(fileNames);
         }
 
         /// <summary>
@@ -912,13 +912,13 @@ namespace BelreTo.Controls
                 {
                     // The page name must match the one AddPdfPageBoxes built: the path, then the
                     // separator, then the zero-based page index.
-                    string controlBoxName = (string)pdfPath + Consts.Consts.ImgInPdfNameSeperator + i;
+                    string pageFileName = (string)pdfPath + Consts.Consts.ImgInPdfNameSeperator + i;
 
                     // A page is rendered only if its box is still registered. Pages deleted during
                     // the wait are skipped.
-                    if (_imageFileNameDic.ContainsValue(controlBoxName))
+                    if (_imageFileNameDic.ContainsValue(pageFileName))
                     {
-                        AddControlBoxOfPdf((string)pdfPath, i, controlBoxName);
+                        AddControlBoxOfPdf((string)pdfPath, i, pageFileName);
                     }
                 }
             }
@@ -933,27 +933,23 @@ namespace BelreTo.Controls
         /// </summary>
         /// <param name="pdfPath">A PDF File Path.</param>
         /// <param name="pageNum">A Page Number.</param>
-        /// <param name="controlBoxName">The file name stored for the image box.</param>
+        /// <param name="pageFileName">The file name stored for the image box.</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void AddControlBoxOfPdf(string pdfPath, int pageNum, string controlBoxName)
+        private void AddControlBoxOfPdf(string pdfPath, int pageNum, string pageFileName)
         {
-            int tmpPdfResolution;
-
             Bitmap tmpBitMap = null;
             Image resizeImg = null;
 
-            tmpPdfResolution = this.PDFResolution;
-
             // The rendering call takes one-based page numbers, while the box names use zero-based
             // indexes, hence the +1.
-            using (Bitmap pageBitMap = IPdfPrint.GetBitmapFromPdfPage(pdfPath, pageNum + 1, tmpPdfResolution, tmpPdfResolution))
+            using (Bitmap pageBitMap = IPdfPrint.GetBitmapFromPdfPage(pdfPath, pageNum + 1, this.PDFResolution, this.PDFResolution))
                 tmpBitMap = MakeFooterHeaderInPdfImage(pageBitMap, 3);
 
             resizeImg = TwUtil.ResizeImageWithAspect(tmpBitMap, _imgSize.Width, _imgSize.Height);
 
             // This maps the stored page name back to its box name. An empty name means the box is
             // gone, and RefreshThumbnail then does nothing.
-            RefreshThumbnail(FindFileNameFromImageFileDic(controlBoxName), resizeImg);
+            RefreshThumbnail(FindBoxNameFromImageFileDic(pageFileName), resizeImg);
 
             tmpBitMap.Dispose();
         }
@@ -961,14 +957,14 @@ namespace BelreTo.Controls
         /// <summary>
         /// Finds the image box control name stored for a file name.
         /// </summary>
-        /// <param name="controlBoxName">The file name stored for the image box.</param>
+        /// <param name="fileName">The file name stored for the image box.</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private string FindFileNameFromImageFileDic(string controlBoxName)
+        private string FindBoxNameFromImageFileDic(string fileName)
         {
             // This runs on the PDF loading thread, so it reads a copy of the map.
             foreach (KeyValuePair<string, string> entry in new List<KeyValuePair<string, string>>(_imageFileNameDic))
             {
-                if (entry.Value.Equals(controlBoxName))
+                if (entry.Value.Equals(fileName))
                     return entry.Key;
             }
             return "";
@@ -1000,7 +996,7 @@ namespace BelreTo.Controls
             }
             System.GC.Collect();
 
-            return (Bitmap)newBmp;
+            return newBmp;
         }
 
         /// <summary>
@@ -1048,7 +1044,7 @@ namespace BelreTo.Controls
         {
             ResizePanelView();
             Image thumbnailImage = TwUtil.ResizeImageWithAspect(image, _imgSize.Width, _imgSize.Height);
-            AddImageBox((Image)image, thumbnailImage);
+            AddImageBox(image, thumbnailImage);
             UpdateImageLocation();
         }
 
@@ -1065,16 +1061,16 @@ namespace BelreTo.Controls
         /// <summary>
         /// Added image file path.
         /// </summary>
-        /// <param name="pdfFileName">file path</param>
+        /// <param name="fileName">file path</param>
         /// <param name="convImage">thumbnail image</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void AddImageBox(string pdfFileName, Image convImage)
+        private void AddImageBox(string fileName, Image convImage)
         {
-            string seletedControlName = AddImageBox(convImage);
+            string boxName = AddImageBox(convImage);
 
             // The file-name map and the bitmap map use the same box names as keys. Each box is in
             // only one of them.
-            _imageFileNameDic.Add(seletedControlName, pdfFileName);
+            _imageFileNameDic.Add(boxName, fileName);
         }
 
         /// <summary>
@@ -1085,9 +1081,9 @@ namespace BelreTo.Controls
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void AddImageBox(Image image, Image convImage)
         {
-            string seletedControlName = AddImageBox(convImage);
+            string boxName = AddImageBox(convImage);
 
-            _imageBitmapDic.Add(seletedControlName, (Bitmap)image);
+            _imageBitmapDic.Add(boxName, (Bitmap)image);
         }
 
         /// <summary>
@@ -1175,9 +1171,9 @@ namespace BelreTo.Controls
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void RefreshImageBorder()
         {
-            foreach (object obj in _panelView.Controls)
+            foreach (Control control in _panelView.Controls)
             {
-                ((Control)obj).Invalidate();
+                control.Invalidate();
             }
         }
 
@@ -1186,7 +1182,7 @@ namespace BelreTo.Controls
         /// </summary>
         /// <returns>number of X direction</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private int GetNumberOfX()
+        private int GetColumnCount()
         {
             // Each column is a thumbnail width plus a 30 gap scaled for DPI. At 100% scaling, a
             // width of 780 fits 780 / 250 = 3 columns.
@@ -1199,7 +1195,7 @@ namespace BelreTo.Controls
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void UpdateImageLocation()
         {
-            int numberXInner = GetNumberOfX();
+            int columnCount = GetColumnCount();
             int countY = 0;
             int countX = 0;
 
@@ -1219,17 +1215,16 @@ namespace BelreTo.Controls
             {
                 if (control.Name.StartsWith(Consts.Consts.ImageBoxPrefix))
                 {
-                    PictureBox updateBox = ((PictureBox)control);
-                    updateBox.Location = new Point(
+                    control.Location = new Point(
                         TwUtil.GetDPIScaledValue(15) + TwUtil.GetDPIScaledValue(15) * countX + countX * _imgSize.Width,
                         _topHeaderHeight + TwUtil.GetDPIScaledValue(15) * countY + countY * _imgSize.Height);
 
                     countX++;
                     _numImages++;
 
-                    // This wraps to a new row after numberXInner boxes. If the width fits no box,
-                    // numberXInner is 0, and the check puts every box on its own row.
-                    if (countX >= numberXInner)
+                    // This wraps to a new row after columnCount boxes. If the width fits no box,
+                    // columnCount is 0, and the check puts every box on its own row.
+                    if (countX >= columnCount)
                     {
                         countY++;
                         countX = 0;
@@ -1252,7 +1247,7 @@ namespace BelreTo.Controls
         /// Raise the image count changed event.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HandleSelectedImage()
+        private void RaiseImageCountChanged()
         {
             ImageCountEventArgs e = new ImageCountEventArgs(_numImages);
             EventHandler<ImageCountEventArgs> handler = (EventHandler<ImageCountEventArgs>)imageCountDelegates[_imageCountEvent];
@@ -1293,7 +1288,7 @@ namespace BelreTo.Controls
         /// <param name="sender">The source of the event.</param>
         /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>        
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void _btnAni_MouseLeave(object sender, EventArgs e)
+        private void _btnAddImage_MouseLeave(object sender, EventArgs e)
         {
             _btnAddImage.BackgroundImage = Resources.ImageZoomIn;
         }
@@ -1304,7 +1299,7 @@ namespace BelreTo.Controls
         /// <param name="sender">The source of the event.</param>
         /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void _btnAni_MouseEnter(object sender, EventArgs e)
+        private void _btnAddImage_MouseEnter(object sender, EventArgs e)
         {
             _btnAddImage.BackgroundImage = Resources.AddImageButtonHover;
         }
@@ -1315,7 +1310,7 @@ namespace BelreTo.Controls
         /// <param name="sender">The source of the event.</param>
         /// <param name="e">The <see cref="PaintEventArgs"/> instance containing the event data.</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void _btnAdd_Paint(object sender, PaintEventArgs e)
+        private void _btnAddImage_Paint(object sender, PaintEventArgs e)
         {
             PictureBox addButton = (PictureBox)sender;
 
@@ -1326,7 +1321,7 @@ namespace BelreTo.Controls
             // and the label.
             Color color = Color.FromArgb(51, 112, 112, 112);
             SolidBrush brush = new SolidBrush(color);
-            using (Pen pen = new Pen(brush, Convert.ToSingle(TwUtil.GetDPIScaledValue(1))))
+            using (Pen pen = new Pen(brush, TwUtil.GetDPIScaledValue(1)))
                 g.DrawRectangle(pen, 0, 0, addButton.Width - TwUtil.GetDPIScaledValue(1), addButton.Height - TwUtil.GetDPIScaledValue(1));
             brush.Dispose();
 
@@ -1425,7 +1420,7 @@ namespace BelreTo.Controls
             // Adding a box raises the image count at once, before any later layout pass.
             // UpdateImageLocation then sets the count again from the boxes in the panel.
             _numImages++;
-            HandleSelectedImage();
+            RaiseImageCountChanged();
 
             return imgBox.Name;
         }

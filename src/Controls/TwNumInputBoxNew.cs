@@ -43,16 +43,15 @@ public class TwNumInputBoxNew : NumericUpDown
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void InputTextBox_KeyPress(object b, KeyPressEventArgs e)
+	private void InputTextBox_KeyPress(object sender, KeyPressEventArgs e)
 	{
 		if (char.IsControl(e.KeyChar))
 		{
 			return;
 		}
-		char c = e.KeyChar;
 		// Any typed character matching the pattern is swallowed; control keys such as backspace
 		// were let through above.
-		if (Regex.IsMatch(c.ToString(), global::c.af.ain(4522)))
+		if (Regex.IsMatch(e.KeyChar.ToString(), c.af.ain(4522)))
 		{
 			e.Handled = true;
 		}
@@ -87,14 +86,14 @@ public class TwNumInputBoxNew : NumericUpDown
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void InputTextBox_Resize(object b, EventArgs e)
+	private void InputTextBox_Resize(object sender, EventArgs e)
 	{
 		// The text box tracks the width of Controls[1] but keeps a fixed 28-pixel height.
 		inputTextBox.Size = new Size(Controls[1].Width, 28);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void OnLayoutChanged(object b, EventArgs e)
+	private void OnLayoutChanged(object sender, EventArgs e)
 	{
 		inputTextBox.Location = new Point(Controls[1].Location.X, TwUtil.GetDPIScaledValue(6));
 		// Both the text box and Controls[1] sit at the same DPI-scaled top offset.
@@ -169,17 +168,17 @@ public class TwNumInputBoxNew : NumericUpDown
 	{
 		// Controls[0] is split into two halves; with a height of 30, each button is 15 pixels
 		// tall.
-		int num = (int)((float)Controls[0].Height / 2f);
-		return new Rectangle(Controls[0].Location.X, 0, Controls[0].Width, num);
+		int halfHeight = (int)(Controls[0].Height / 2f);
+		return new Rectangle(Controls[0].Location.X, 0, Controls[0].Width, halfHeight);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private Rectangle GetDownButtonRect()
 	{
-		int num = (int)((float)Controls[0].Height / 2f);
+		int halfHeight = (int)(Controls[0].Height / 2f);
 		// Starts one pixel below the half line, so with a height of 30 the down button spans 16 to
 		// 30.
-		return new Rectangle(Controls[0].Location.X, num + 1, Controls[0].Width, num);
+		return new Rectangle(Controls[0].Location.X, halfHeight + 1, Controls[0].Width, halfHeight);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -187,42 +186,42 @@ public class TwNumInputBoxNew : NumericUpDown
 	{
 		int x = Controls[0].Location.X + GetUpButtonRect().Width / 2 - 5;
 		// A quarter of the half height; with a height of 30 this gives 15 / 2 / 2 = 3.
-		int num = (int)((float)Controls[0].Height / 2f) / 2 / 2;
-		return new Point(x, num);
+		int y = (int)(Controls[0].Height / 2f) / 2 / 2;
+		return new Point(x, y);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private Point GetDownArrowLocation()
 	{
 		int x = Controls[0].Location.X + GetDownButtonRect().Width / 2 - 5;
-		int num = (int)((float)Controls[0].Height / 2f);
+		int halfHeight = (int)(Controls[0].Height / 2f);
 		// With a height of 30, y = 15 + 7 - 3 = 19.
-		int y = num + num / 2 - 3;
+		int y = halfHeight + halfHeight / 2 - 3;
 		return new Point(x, y);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void DrawButtons(PaintEventArgs b)
+	private void DrawButtons(PaintEventArgs e)
 	{
 		// Highlights are drawn before the arrow images so the arrows stay on top.
 		Brush brush = new SolidBrush(Color.LightGray);
 		if (upButtonHover)
 		{
-			b.Graphics.FillRectangle(brush, upButtonRect);
+			e.Graphics.FillRectangle(brush, upButtonRect);
 		}
 		if (downButtonHover)
 		{
-			b.Graphics.FillRectangle(brush, downButtonRect);
+			e.Graphics.FillRectangle(brush, downButtonRect);
 		}
 		brush.Dispose();
-		b.Graphics.DrawImage(Resources.NumInputUp, GetUpArrowLocation());
-		b.Graphics.DrawImage(Resources.NumInputDown, GetDownArrowLocation());
+		e.Graphics.DrawImage(Resources.NumInputUp, GetUpArrowLocation());
+		e.Graphics.DrawImage(Resources.NumInputDown, GetDownArrowLocation());
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void DrawBorder(PaintEventArgs b)
+	private void DrawBorder(PaintEventArgs e)
 	{
-		Graphics graphics = b.Graphics;
+		Graphics graphics = e.Graphics;
 		Brush brush = new SolidBrush(twStyle.GetControlBorderColor());
 		using (Pen pen = new Pen(brush, 1f))
 		{
@@ -283,7 +282,7 @@ public class TwNumInputBoxNew : NumericUpDown
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void Child_MouseEnter(object b, EventArgs e)
+	private void Child_MouseEnter(object sender, EventArgs e)
 	{
 		ClearHover();
 		base.OnLeave(e);
@@ -313,7 +312,7 @@ public class TwNumInputBoxNew : NumericUpDown
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void InputTextBox_LostFocus(object b, EventArgs e)
+	private void InputTextBox_LostFocus(object sender, EventArgs e)
 	{
 		ClearHover();
 		base.OnLostFocus(e);

@@ -8,7 +8,7 @@ namespace BelreTo.Controls
 {
     public class TwRoundButton : PictureBox
     {
-        private bool initialized = false;
+        private bool isPainting = false;
 
         protected override void OnCreateControl()
         {
@@ -35,19 +35,19 @@ namespace BelreTo.Controls
         {
             // Set only during painting so RefreshClean skips invalidating while a paint is in
             // progress.
-            initialized = true;
+            isPainting = true;
 
             TwUtil.MakeTransparentControl(this, e.Graphics);
 
             e.Graphics.SmoothingMode = SmoothingMode.HighQuality;
             e.Graphics.DrawImage(Resources.RotateClockwiseNoShadow, new PointF(0, 0));
 
-            initialized = false;
+            isPainting = false;
         }
 
         internal void RefreshClean()
         {
-            if (initialized)
+            if (isPainting)
                 return;
 
             Invalidate();

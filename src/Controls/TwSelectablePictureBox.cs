@@ -124,8 +124,8 @@ namespace BelreTo.Controls
                 // These are image pixels per control pixel along each axis. For example, a
                 // 1600x1200 image in an 800x600 control gives 2 and 2, so a selection of
                 // (10,20,100,50) is returned as (20,40,200,100).
-                double dWidthFraction = (double)BackgroundImage.Size.Width / (double)Width;
-                double dHeightFraction = (double)BackgroundImage.Size.Height / (double)Height;
+                double dWidthFraction = (double)BackgroundImage.Size.Width / Width;
+                double dHeightFraction = (double)BackgroundImage.Size.Height / Height;
                 return new RectangleF((float)(m_rectSelRegion.Location.X * dWidthFraction),
                     (float)(m_rectSelRegion.Location.Y * dHeightFraction),
                     (float)(m_rectSelRegion.Size.Width * dWidthFraction),
@@ -229,8 +229,8 @@ namespace BelreTo.Controls
                 // This is the ratio of the new size to the previous one. For example, growing from
                 // 400 to 600 wide gives 1.5, so a selection at x 40 with width 100 becomes x 60
                 // with width 150.
-                double fPercentageChangeWidth = (double)vecNewSize.Width / (double)m_vecInitialSize.Width;
-                double fPercentageChangeHeight = (double)vecNewSize.Height / (double)m_vecInitialSize.Height;
+                double fPercentageChangeWidth = (double)vecNewSize.Width / m_vecInitialSize.Width;
+                double fPercentageChangeHeight = (double)vecNewSize.Height / m_vecInitialSize.Height;
 
                 m_rectSelRegion = new RectangleF((float)(m_rectSelRegion.X * fPercentageChangeWidth),
                     (float)(m_rectSelRegion.Y * fPercentageChangeHeight),
@@ -331,8 +331,8 @@ namespace BelreTo.Controls
             else if (SelectionMouseButton == e.Button)
             {
                 // Draw a new rectangle from the point where the mouse went down.   //
-                m_rectSelRegion.Location = new PointF((int)Math.Min(m_vecMousePosition.X, vecLocation.X), (int)Math.Min(m_vecMousePosition.Y, vecLocation.Y));
-                m_rectSelRegion.Size = new Size((int)Math.Abs(m_vecMousePosition.X - vecLocation.X), (int)Math.Abs(m_vecMousePosition.Y - vecLocation.Y));
+                m_rectSelRegion.Location = new PointF(Math.Min(m_vecMousePosition.X, vecLocation.X), Math.Min(m_vecMousePosition.Y, vecLocation.Y));
+                m_rectSelRegion.Size = new Size(Math.Abs(m_vecMousePosition.X - vecLocation.X), Math.Abs(m_vecMousePosition.Y - vecLocation.Y));
             }
             UpdateSelectionRectangles();
             Invalidate();
@@ -436,9 +436,7 @@ namespace BelreTo.Controls
         /// </summary>
         private bool HasFlag(eSelectionMode thisFirstSelectionMode, eSelectionMode thisSecondSelectionMode)
         {
-            bool bTemp = (thisFirstSelectionMode & thisSecondSelectionMode) != 0;
-
-            return bTemp;
+            return (thisFirstSelectionMode & thisSecondSelectionMode) != 0;
         }
 
         private void SetCursorMode(Point vecMousePosition)
@@ -530,28 +528,28 @@ namespace BelreTo.Controls
         public void UpdateSelectionRectangles()
         {
             // Update top left rectangle.                                       //
-            m_rectSelTopLeft.Location = new PointF((float)m_rectSelRegion.Location.X - m_rectSelTopLeft.Size.Width / 2f, (float)m_rectSelRegion.Location.Y - m_rectSelTopLeft.Size.Height / 2f);
+            m_rectSelTopLeft.Location = new PointF(m_rectSelRegion.Location.X - m_rectSelTopLeft.Size.Width / 2f, m_rectSelRegion.Location.Y - m_rectSelTopLeft.Size.Height / 2f);
 
             // Update top middle rectangle.                                     //
-            m_rectTop.Location = new PointF((float)(m_rectSelRegion.Location.X + (float)(m_rectSelRegion.Size.Width / 2f)) - m_rectTop.Size.Width / 2f, (float)m_rectSelRegion.Location.Y - m_rectTop.Size.Height / 2f);
+            m_rectTop.Location = new PointF((m_rectSelRegion.Location.X + (m_rectSelRegion.Size.Width / 2f)) - m_rectTop.Size.Width / 2f, m_rectSelRegion.Location.Y - m_rectTop.Size.Height / 2f);
 
             // Update top right rectangle.                                      //
-            m_rectSelTopRight.Location = new PointF((float)m_rectSelRegion.Location.X + (float)m_rectSelRegion.Size.Width - m_rectSelTopRight.Size.Width / 2f, (float)m_rectSelRegion.Location.Y - m_rectSelTopRight.Size.Height / 2f);
+            m_rectSelTopRight.Location = new PointF(m_rectSelRegion.Location.X + m_rectSelRegion.Size.Width - m_rectSelTopRight.Size.Width / 2f, m_rectSelRegion.Location.Y - m_rectSelTopRight.Size.Height / 2f);
 
             // Update right middle rectangle.                                   //
-            m_rectRight.Location = new PointF((float)m_rectSelRegion.Location.X + (float)m_rectSelRegion.Size.Width - (m_rectRight.Width / 2f), (float)m_rectSelRegion.Location.Y + (m_rectSelRegion.Size.Height / 2f) - (m_rectRight.Height / 2f));
+            m_rectRight.Location = new PointF(m_rectSelRegion.Location.X + m_rectSelRegion.Size.Width - (m_rectRight.Width / 2f), m_rectSelRegion.Location.Y + (m_rectSelRegion.Size.Height / 2f) - (m_rectRight.Height / 2f));
 
             // Update bottom right rectangle.                                   //
-            m_rectSelBottomRight.Location = new PointF((float)m_rectSelRegion.Location.X + (float)m_rectSelRegion.Size.Width - (m_rectSelBottomRight.Width / 2f), (float)m_rectSelRegion.Location.Y + (float)m_rectSelRegion.Size.Height - (m_rectSelBottomRight.Height / 2f));
+            m_rectSelBottomRight.Location = new PointF(m_rectSelRegion.Location.X + m_rectSelRegion.Size.Width - (m_rectSelBottomRight.Width / 2f), m_rectSelRegion.Location.Y + m_rectSelRegion.Size.Height - (m_rectSelBottomRight.Height / 2f));
 
             // Update bottom middle rectangle.                                  //
-            m_rectBottom.Location = new PointF((float)m_rectSelRegion.Location.X + (float)(m_rectSelRegion.Size.Width / 2f) - (float)(m_rectBottom.Width / 2f), (float)m_rectSelRegion.Location.Y + (float)m_rectSelRegion.Size.Height - (float)(m_rectBottom.Height / 2f));
+            m_rectBottom.Location = new PointF(m_rectSelRegion.Location.X + (m_rectSelRegion.Size.Width / 2f) - (m_rectBottom.Width / 2f), m_rectSelRegion.Location.Y + m_rectSelRegion.Size.Height - (m_rectBottom.Height / 2f));
 
             // Update bottom left rectangle.                                    //
-            m_rectSelBottomLeft.Location = new PointF((float)m_rectSelRegion.Location.X - (float)(m_rectSelBottomLeft.Width / 2f), (float)m_rectSelRegion.Location.Y + (float)m_rectSelRegion.Size.Height - (float)(m_rectSelBottomLeft.Height / 2f));
+            m_rectSelBottomLeft.Location = new PointF(m_rectSelRegion.Location.X - (m_rectSelBottomLeft.Width / 2f), m_rectSelRegion.Location.Y + m_rectSelRegion.Size.Height - (m_rectSelBottomLeft.Height / 2f));
 
             // Update left middle rectangle.                                    //
-            m_rectLeft.Location = new PointF((float)m_rectSelRegion.Location.X - (float)(m_rectLeft.Width / 2f), (float)m_rectSelRegion.Location.Y + m_rectSelRegion.Size.Height / 2f - (float)(m_rectLeft.Height / 2f));
+            m_rectLeft.Location = new PointF(m_rectSelRegion.Location.X - (m_rectLeft.Width / 2f), m_rectSelRegion.Location.Y + m_rectSelRegion.Size.Height / 2f - (m_rectLeft.Height / 2f));
         }
 
         #endregion

@@ -76,7 +76,7 @@ namespace BelreTo.Controls
             // Height is set again here and the inner field is laid out from the current width, so
             // a narrow control can give the field a zero or negative width.
             Height = TwUtil.GetDPIScaledValue(32);
-            textBox.Location = new Point(6, TwUtil.GetDPIScaledValue(5));
+            textBox.Location = new Point(TextLeftMargin, TwUtil.GetDPIScaledValue(5));
             textBox.Size = new Size(Width - 12 - TwUtil.GetDPIScaledValue(5), Height - TwUtil.GetDPIScaledValue(4));
             base.OnResize(e);
         }

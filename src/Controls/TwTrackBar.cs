@@ -237,12 +237,10 @@ namespace BelreTo.Controls
 			base.OnMouseMove(e);
 			if (this.Capture && e.Button == MouseButtons.Left)
 			{
-				Point point = e.Location;
-				int x = point.X;
 				// With width 110 and range 0 to 100 the ratio is 1, so x 50 gives value 50; the
 				// cast truncates toward zero.
-				float ratio = (float)(this.MaxValue - this.MinValue) / (float)(this.Width - 10);
-				this.Value = (int)(x * ratio + this.MinValue);
+				float ratio = (float)(this.MaxValue - this.MinValue) / (this.Width - 10);
+				this.Value = (int)(e.X * ratio + this.MinValue);
 				if (this.Value <= this.MinValue)
 				{
 					this.Value = this.MinValue;
@@ -253,8 +251,7 @@ namespace BelreTo.Controls
 				}
 			}
 			// Hover state is recomputed on every move, dragging or not.
-			Rectangle rectangle = this.GetTrackBarRect();
-			this.isMouseOverIndicator = rectangle.Contains(e.Location);
+			this.isMouseOverIndicator = this.GetTrackBarRect().Contains(e.Location);
 			this.Invalidate();
 		}
 
@@ -263,7 +260,7 @@ namespace BelreTo.Controls
 		{
 			// Any requested height is replaced by the scaled fixed height, so the control cannot
 			// be resized vertically.
-			height = TwUtil.GetDPIScaledValue(32);
+			height = TwUtil.GetDPIScaledValue(DefaultHeight);
 			base.SetBoundsCore(x, y, width, height, specified);
 		}
 
@@ -325,7 +322,7 @@ namespace BelreTo.Controls
 		{
 			// Maps the value onto the width minus two scaled margins; this divides by MaxValue
 			// minus MinValue, which must not be zero.
-			int x = (this.Value - this.MinValue) * (this.Width - TwUtil.GetDPIScaledValue(5) * 2) / (this.MaxValue - this.MinValue);
+			int x = (this.Value - this.MinValue) * (this.Width - TwUtil.GetDPIScaledValue(CaretMargin) * 2) / (this.MaxValue - this.MinValue);
 			// Centres the scaled thumb image vertically in the control.
 			int y = this.Height / 2 - TwUtil.GetDPIScaledValue(this.GetTrackBarImage().Height) / 2;
 			return new Point(x, y);
@@ -357,17 +354,17 @@ namespace BelreTo.Controls
 			e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
 			Point trackBarLocation = this.GetTrackBarLocation();
 			Brush brush = new SolidBrush(this.GetCaretColor());
-			using (Pen pen = new Pen(brush, (float)TwUtil.GetDPIScaledValue(2)))
+			using (Pen pen = new Pen(brush, TwUtil.GetDPIScaledValue(2)))
 			{
 				// Coloured line runs from the left margin to the thumb, grey line from the thumb
 				// to the right margin.
-				e.Graphics.DrawLine(pen, 5, this.Height / 2, trackBarLocation.X, this.Height / 2);
+				e.Graphics.DrawLine(pen, CaretMargin, this.Height / 2, trackBarLocation.X, this.Height / 2);
 			}
 			brush.Dispose();
 			brush = new SolidBrush(Color.Gray);
-			using (Pen pen2 = new Pen(brush, (float)TwUtil.GetDPIScaledValue(2)))
+			using (Pen pen = new Pen(brush, TwUtil.GetDPIScaledValue(2)))
 			{
-				e.Graphics.DrawLine(pen2, trackBarLocation.X, this.Height / 2, this.Width - 5, this.Height / 2);
+				e.Graphics.DrawLine(pen, trackBarLocation.X, this.Height / 2, this.Width - CaretMargin, this.Height / 2);
 			}
 			brush.Dispose();
 		}
@@ -406,7 +403,7 @@ namespace BelreTo.Controls
 		{
 			this.SuspendLayout();
 			this.Name = "TwTrackBar";
-			this.Size = new Size(166, 32);
+			this.Size = this.defaultSize;
 			this.ResumeLayout(false);
 		}
 
