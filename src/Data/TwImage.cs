@@ -33,11 +33,8 @@ namespace BelreTo.Data
 
             if (File.Exists(FileFullPath))
             {
-                Image image;
-                var frames = 0;
-
-                image = TwUtil.GetFromMultiPage(FileFullPath, 0);
-                frames = image.GetFrameCount(FrameDimension.Page);
+                Image image = TwUtil.GetFromMultiPage(FileFullPath, 0);
+                var frames = image.GetFrameCount(FrameDimension.Page);
 
                 for (var i = 0; i < frames; ++i)
                 {
@@ -46,9 +43,7 @@ namespace BelreTo.Data
                         // The frame is re-selected on every pass so a page that fails to save is
                         // skipped and the next page is tried.
                         image.SelectActiveFrame(FrameDimension.Page, i);
-                        MemoryStream stream;
-
-                        stream = new MemoryStream();
+                        MemoryStream stream = new MemoryStream();
 
                         // Saving to a fresh stream decouples the returned bitmap from the
                         // multi-page source image.

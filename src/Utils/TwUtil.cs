@@ -83,8 +83,8 @@ namespace BelreTo.Utils {
 		public static int GetProportionalHeight(int width, Size imageSize) {
 			// Width over height as a float; a zero height yields an infinite ratio. Example:
 			// 1920x1080 gives 1.777..., so width 640 yields height 360.
-			float autor_Ratio = float.Parse(imageSize.Width.ToString()) / imageSize.Height;
-			var target       = Math.Round(width / autor_Ratio);
+			float aspectRatio = float.Parse(imageSize.Width.ToString()) / imageSize.Height;
+			var target       = Math.Round(width / aspectRatio);
 			return int.Parse(target.ToString());
 		}
 
@@ -105,9 +105,9 @@ namespace BelreTo.Utils {
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static int GetProportionalWidth(int height, Size imageSize) {
-			float autor_Ratio = float.Parse(imageSize.Width.ToString()) / imageSize.Height;
+			float aspectRatio = float.Parse(imageSize.Width.ToString()) / imageSize.Height;
 			// Example: 1920x1080 at height 360 gives 640.
-			var target       = Math.Round(height * autor_Ratio);
+			var target       = Math.Round(height * aspectRatio);
 			return int.Parse(target.ToString());
 		}
 
@@ -280,26 +280,26 @@ namespace BelreTo.Utils {
 			if (parent == null)
 				return;
 
-			var rec = control.Bounds;
+			var controlBounds = control.Bounds;
 
 			var    controls = parent.Controls;
-			int    num      = controls.IndexOf(control);
+			int    index    = controls.IndexOf(control);
 			Bitmap bitmap   = null;
 
 			// Walks siblings from the last index down to just after this control; these are the
 			// ones whose paint is layered over it by z-order.
-			for (int i = controls.Count - 1; i > num; i--) {
+			for (int i = controls.Count - 1; i > index; i--) {
 				try {
-					var control2 = controls[i];
-					var bounds   = control2.Bounds;
+					var sibling = controls[i];
+					var bounds  = sibling.Bounds;
 
 					// Only siblings overlapping this control's bounds are drawn, and the bitmap is
 					// created lazily so nothing is drawn when none overlap.
-					if (bounds.IntersectsWith(rec)) {
+					if (bounds.IntersectsWith(controlBounds)) {
 						if (bitmap == null)
 							bitmap = new Bitmap(parent.Width, parent.Height);
 
-						control2.DrawToBitmap(bitmap, bounds);
+						sibling.DrawToBitmap(bitmap, bounds);
 					}
 				} catch (Exception) {
 					//just doesn't get transparency going on
@@ -307,7 +307,7 @@ namespace BelreTo.Utils {
 			}
 
 			if (bitmap != null) {
-				g.DrawImage(bitmap, control.ClientRectangle, rec, GraphicsUnit.Pixel);
+				g.DrawImage(bitmap, control.ClientRectangle, controlBounds, GraphicsUnit.Pixel);
 				bitmap.Dispose();
 			}
 		}
@@ -375,14 +375,14 @@ namespace BelreTo.Utils {
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static int GetMultiPageCount(string file) {
-			FIMEMORY ho;
+			FIMEMORY memory;
 			var          stream = File.OpenRead(file);
-			var          fp     = FreeImage.LoadMultiBitmapFromStream(stream, FREE_IMAGE_FORMAT.FIF_TIFF, FREE_IMAGE_LOAD_FLAGS.DEFAULT, out ho);
-			int          target = FreeImage.GetPageCount(fp);
+			var          multiBitmap = FreeImage.LoadMultiBitmapFromStream(stream, FREE_IMAGE_FORMAT.FIF_TIFF, FREE_IMAGE_LOAD_FLAGS.DEFAULT, out memory);
+			int          target = FreeImage.GetPageCount(multiBitmap);
 			// The TIFF is closed without saving changes before the stream is released.
-			FreeImage.CloseMultiBitmap(fp, FREE_IMAGE_SAVE_FLAGS.TIFF_NONE);
-			FreeImage.CloseMemory(ho);
-			fp.SetNull();
+			FreeImage.CloseMultiBitmap(multiBitmap, FREE_IMAGE_SAVE_FLAGS.TIFF_NONE);
+			FreeImage.CloseMemory(memory);
+			multiBitmap.SetNull();
 			stream.Close();
 			return target;
 		}
@@ -393,18 +393,18 @@ namespace BelreTo.Utils {
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static Bitmap GetFromMultiPage(string file, int page) {
 			var          stream = File.OpenRead(file);
-			FIMEMORY ho;
-			var          fp     = FreeImage.LoadMultiBitmapFromStream(stream, FREE_IMAGE_FORMAT.FIF_TIFF, FREE_IMAGE_LOAD_FLAGS.DEFAULT, out ho);
-			FreeImage.GetPageCount(fp);
-			var          _fip   = FreeImage.LockPage(fp, page);
+			FIMEMORY memory;
+			var          multiBitmap = FreeImage.LoadMultiBitmapFromStream(stream, FREE_IMAGE_FORMAT.FIF_TIFF, FREE_IMAGE_LOAD_FLAGS.DEFAULT, out memory);
+			FreeImage.GetPageCount(multiBitmap);
+			var          pageBitmap = FreeImage.LockPage(multiBitmap, page);
 			// The chosen page goes through a temp file of its own, so concurrent calls do not share
 			// one.
-			string       tempty = Path.GetTempPath() + "temp_img_tiff_" + Guid.NewGuid().ToString("N") + ".bmp";
-			FreeImage.Save(FREE_IMAGE_FORMAT.FIF_BMP, _fip, tempty, FREE_IMAGE_SAVE_FLAGS.TIFF_NONE);
-			FreeImage.UnlockPage(fp, _fip, false);
-			FreeImage.CloseMultiBitmapEx(ref fp);
-			FreeImage.CloseMemory(ho);
-			fp.SetNull();
+			string       tempFile = Path.GetTempPath() + "temp_img_tiff_" + Guid.NewGuid().ToString("N") + ".bmp";
+			FreeImage.Save(FREE_IMAGE_FORMAT.FIF_BMP, pageBitmap, tempFile, FREE_IMAGE_SAVE_FLAGS.TIFF_NONE);
+			FreeImage.UnlockPage(multiBitmap, pageBitmap, false);
+			FreeImage.CloseMultiBitmapEx(ref multiBitmap);
+			FreeImage.CloseMemory(memory);
+			multiBitmap.SetNull();
 			stream.Flush();
 			stream.Close();
 			stream.Dispose();
@@ -412,10 +412,10 @@ namespace BelreTo.Utils {
 			FREE_IMAGE_FORMAT unknown = FREE_IMAGE_FORMAT.FIF_UNKNOWN;
 			// The page is loaded back from the BMP file, letting FreeImage detect the format,
 			// before the temp file is deleted.
-			Bitmap            resImg  = FreeImage.LoadBitmap(tempty, FREE_IMAGE_LOAD_FLAGS.DEFAULT, ref unknown);
+			Bitmap            resImg  = FreeImage.LoadBitmap(tempFile, FREE_IMAGE_LOAD_FLAGS.DEFAULT, ref unknown);
 
 
-			File.Delete(tempty);
+			File.Delete(tempFile);
 			GC.Collect();
 
 			return resImg;
