@@ -33,7 +33,8 @@ namespace BelreTo.Data
 
             if (File.Exists(FileFullPath))
             {
-                Image image = TwUtil.GetFromMultiPage(FileFullPath, 0);
+                // The source image is released however the method leaves this block.
+                using Image image = TwUtil.GetFromMultiPage(FileFullPath, 0);
                 var frames = image.GetFrameCount(FrameDimension.Page);
 
                 for (var i = 0; i < frames; ++i)
@@ -49,16 +50,13 @@ namespace BelreTo.Data
                         // multi-page source image.
                         image.Save(stream, ImageFormat.Tiff);
                         
-                        Bitmap page = (Bitmap)Image.FromStream(stream);
-                        image.Dispose();
-                        return page;
+                        return (Bitmap)Image.FromStream(stream);
                     }
                     catch (Exception e)
                     {
                         Console.WriteLine("Bitmap image creation failed: " + e.Message);
                     }
                 }
-                image.Dispose();
             }
             
             return null;
